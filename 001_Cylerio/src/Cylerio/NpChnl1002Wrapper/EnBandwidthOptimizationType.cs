@@ -1,0 +1,12 @@
+/*
+ * Defines the three bandwidth-optimization modes that callers pass to the channel parse.
+ */
+namespace Cylerio.NpChnl1002Wrapper
+{
+    public enum EnBandwidthOptimizationType
+    {
+        NotSet,
+        Publisher,
+        Consumer
+    }
+}

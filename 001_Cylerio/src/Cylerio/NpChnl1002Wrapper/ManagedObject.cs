@@ -1,0 +1,6 @@
+namespace Cylerio.NpChnl1002Wrapper
+{
+    public class ManagedObject
+    {
+    }
+}

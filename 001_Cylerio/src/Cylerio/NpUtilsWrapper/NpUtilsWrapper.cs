@@ -1,0 +1,7 @@
+using System.Windows.Forms;
+using Cylerio.NpNetUtil;
+
+namespace Cylerio.NpUtilsWrapper
+{
+	public class NpUtilsWrapper {}
+}
