@@ -5,7 +5,7 @@ using System.Text;
 using System.Xml;
 using System.Diagnostics;
 using System.Collections.Specialized;
-using Cylerio.JalteDor;
+using Cylerio.NpNetUtils;
 using Cylerio.TorbeRa.Interfaces;
 
 namespace Cylerio.TorbeRa

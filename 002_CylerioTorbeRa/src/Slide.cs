@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
-using Cylerio.JalteDor;
+using Cylerio.NpNetUtils;
 
 namespace Cylerio.TorbeRa
 {

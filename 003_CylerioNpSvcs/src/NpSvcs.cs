@@ -107,7 +107,7 @@ namespace Cylerio.NpSvcs
 			Trace.WriteLine(CLog.GetTimestamp() + " OnCustomCommand(" + customCommand + ")");
 			switch (customCommand)
 			{
-				case CustomCommand.ConfigfileLocationChanged:
+				case CustomCommand.PositionOfConfigFileHasChanged:
 					newsfeedController.HandleConfigFileLocationChanged();
 					break;
 			}

@@ -1527,7 +1527,7 @@ namespace Cylerio.NpSvcsConfig
 							JobGeneric.ReadConfigFile(m_jobs, m_sConfigFile);
 							FillListViewItems();
 							keySettingsNpSvcs.SetValue(ConfigFileTag, m_sConfigFile);
-							ExecuteCommandOnService(CustomCommand.NewConfigInvalidate);
+							ExecuteCommandOnService(CustomCommand.PositionOfConfigFileHasChanged);
 						}
 						catch (Exception ex)
 						{
@@ -1730,7 +1730,7 @@ namespace Cylerio.NpSvcsConfig
 						if (item.Tag is JobBase job)
 						{
 							if ((job as JobExcelDownloadAndConvertToImage == null) || IsExcelInstalled) ContextMenuStrip.Items.Add(new ToolStripMenuItem("&Edit", null, MenuEditOnClick)); 
-							ToolStripMenuItem itemShow = (job.Type == JobType.ChannelReplication || job.Type == JobType.XmlDownloadAndConvertToChannel) ? 
+							ToolStripMenuItem itemShow = (job.Type == JobType.Channel || job.Type == JobType.RSSFeed) ? 
 								new ToolStripMenuItem("&Show in Cylerio Desktop Player", null, MenuShowOnClick) : new ToolStripMenuItem("&Show", null, MenuShowOnClick);
 							itemShow.Enabled = File.Exists(job.OutputFileName);
 							ContextMenuStrip.Items.Add(itemShow);
@@ -1756,7 +1756,7 @@ namespace Cylerio.NpSvcsConfig
 				if (currentListViewItem == null) return;
 				if (currentListViewItem.Tag is JobBase job)
 				{
-					if (job.Type == JobType.ChannelReplication || job.Type == JobType.XmlDownloadAndConvertToChannel)
+					if (job.Type == JobType.Channel || job.Type == JobType.RSSFeed)
 					{
 						// Feed and channel jobs go through StartCylerioDesktopPlayer, which warns
 						// on failure; other jobs open their output file with its associated
@@ -1911,10 +1911,10 @@ namespace Cylerio.NpSvcsConfig
 			bool displayProxySettingsCurrent = displayProxySettings;
 			switch (job.Type)
 			{
-				case JobType.ChannelReplication:
+				case JobType.Channel:
 					formJob = new FormJobChannelReplication();
 					break;
-				case JobType.ExcelDownloadAndConvertToImage:
+				case JobType.Excel:
                     if (IsExcelInstalled)
                     {
 					    formJob = new FormJobExcelDownloadAndConvertToImage();
@@ -1923,14 +1923,14 @@ namespace Cylerio.NpSvcsConfig
                         threadFinished = false;
                     }
 					break;
-				case JobType.XmlDownloadAndConvertToChannel:
+				case JobType.RSSFeed:
 					FormJobXmlDownloadAndXslTransform dialogRss = new FormJobXmlDownloadAndXslTransform {DefaultTemplate = m_sDefaultTemplate};
 					formJob = dialogRss;
 					break;
-				case JobType.ImageDownloadAndConvert:
+				case JobType.WebImage:
 					formJob = new FormJobImageDownloadAndConvert();
 					break;
-				case JobType.HtmlDownloadAndConvertToImage:
+				case JobType.WebPage:
 					formJob = new FormJobHtmlDownloadAndConvertToImage();
 					displayAuthenticationSettingsCurrent = false;
 					displayProxySettingsCurrent = false;

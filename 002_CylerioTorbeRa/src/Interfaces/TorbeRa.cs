@@ -122,6 +122,14 @@ namespace Cylerio.TorbeRa
 		NoChange = 0x02
 	}
 
+	internal interface IEffect
+	{
+	}
+
+	internal interface IBranch
+	{
+	}
+
 	internal interface IShape
 	{
 		System.Windows.Forms.Cursor CursorTool { get; }

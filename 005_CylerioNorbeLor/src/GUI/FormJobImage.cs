@@ -10,7 +10,6 @@ using Cylerio.TorbeRa;
 using Cylerio.NorbeLor;
 using Cylerio.NpNetUtils;
 using Cylerio.NorbeLor.Jobs;
-using Cylerio.NorbeLor.WSUtils;
 using Cylerio.Controls;
 
 namespace Cylerio.NorbeLor.GUI

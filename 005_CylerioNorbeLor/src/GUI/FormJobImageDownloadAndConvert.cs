@@ -8,7 +8,6 @@ using Cylerio.TorbeRa;
 using Cylerio.NorbeLor;
 using Cylerio.NorbeLor.Jobs;
 using Cylerio.NpNetUtils;
-using Cylerio.NorbeLor.WSUtils;
 using Cylerio.Controls;
 
 namespace Cylerio.NorbeLor.GUI

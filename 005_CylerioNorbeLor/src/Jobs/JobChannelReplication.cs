@@ -28,13 +28,13 @@ namespace Cylerio.NorbeLor.Jobs
     public class JobChannelReplication : JobBase
     {
         public JobChannelReplication()
-            : base(JobType.ChannelReplication) {
+            : base(JobType.Channel) {
         }
         public JobChannelReplication(string sUrl, string sOutputChannel)
             : this(sUrl, sOutputChannel, JobBase.c_tsDefaultPollTime) {
         }
         public JobChannelReplication(string sUrl, string sOutputChannel, TimeSpan tsPollTime)
-            : base(sUrl, sOutputChannel, tsPollTime, JobType.ChannelReplication) {
+            : base(sUrl, sOutputChannel, tsPollTime, JobType.Channel) {
         }
         #region public properties
         public override int ImageIndex {
@@ -85,7 +85,7 @@ namespace Cylerio.NorbeLor.Jobs
             // if -(a) initial update
             // or -(b) the local poll time has expired
             // then - update the channel
-            if ((args.status == CachedItemStatus.Initial) || (DateTime.Now >= args.dtNextPollTime)) {
+            if ((args.status == CachedItemStatus.NeedsUpdate) || (DateTime.Now >= args.dtNextPollTime)) {
                 // check whether we can update (are we modified ?)
                 try {
                     // parameters
@@ -95,8 +95,8 @@ namespace Cylerio.NorbeLor.Jobs
                     ReplicateChannel(outputFileName, sInChannel, sMediaDirectorySrcChannel);
 
                     // indicate success?
-                    if (args.status == CachedItemStatus.Initial) {
-                        args.status = CachedItemStatus.Ok;
+                    if (args.status == CachedItemStatus.NeedsUpdate) {
+                        args.status = CachedItemStatus.Updated;
                     }
                 }
                 catch (Exception e) {

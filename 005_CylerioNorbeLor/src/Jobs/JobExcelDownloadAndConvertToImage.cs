@@ -138,7 +138,7 @@ namespace Cylerio.NorbeLor.Jobs
 			String sInputFileName = args.fullPathToCachedLocation;
 			if (
 				File.Exists(sInputFileName)
-				&& (args.status == CachedItemStatus.stored || !File.Exists(outputFileName))
+				&& (args.status == CachedItemStatus.NeedsUpdate || !File.Exists(outputFileName))
 				)
 			{
 				try
@@ -175,7 +175,7 @@ namespace Cylerio.NorbeLor.Jobs
 									{
 										image.Dispose();
 									}
-									args.status = CachedItemStatus.updated;
+									args.status = CachedItemStatus.Updated;
 								}
 								else
 								{

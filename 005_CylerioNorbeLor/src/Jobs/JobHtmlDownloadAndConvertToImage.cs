@@ -15,20 +15,20 @@ namespace Cylerio.NorbeLor.Jobs
 
     /// <summary>
     /// JobHtmlDownloadAndConvertToImage
-    /// handle jobs of type JobType.HtmlDownloadAndConvertToImage
+    /// handle jobs of type JobType.WebPage
     /// The job runs the browser, and takes a screenshot of the designated URL.
     /// The screenshot is saved (possibly cut) to the output file.
     /// </summary>
     public class JobHtmlDownloadAndConvertToImage : JobImage
     {
         public JobHtmlDownloadAndConvertToImage(string sUrl, string sDst, bool bCutImage, Rectangle rect)
-            : base(sUrl, sDst, bCutImage, rect, JobType.HtmlDownloadAndConvertToImage) {
+            : base(sUrl, sDst, bCutImage, rect, JobType.WebPage) {
             this.m_iBrowserWidth = 800;
             this.m_iBrowserHeight = 600;
         }
 
         public JobHtmlDownloadAndConvertToImage()
-            : base(JobType.HtmlDownloadAndConvertToImage) {
+            : base(JobType.WebPage) {
             this.m_iBrowserWidth = 800;
             this.m_iBrowserHeight = 600;
         }
@@ -150,7 +150,7 @@ namespace Cylerio.NorbeLor.Jobs
                 return;
 
             // check whether we can update (are we modified ?)
-            if ((args.status == CachedItemStatus.Initial) || (File.Exists(this.outputFileName) == false)) {
+            if ((args.status == CachedItemStatus.NeedsUpdate) || (File.Exists(this.outputFileName) == false)) {
                 try {
                     // save (possibly cut) image
                     if (m_bCutImage == true) {
@@ -159,7 +159,7 @@ namespace Cylerio.NorbeLor.Jobs
                         File.Copy(sInJpg, outputFileName, true);
                     }
 
-                    args.status = CachedItemStatus.Ok;
+                    args.status = CachedItemStatus.Updated;
                 }
                 catch (Exception e) {
                     args.result = e.Message;

@@ -13,14 +13,14 @@ namespace Cylerio.NorbeLor.Jobs
     {
         public override int ImageIndex
         {
-            get { return (int)JobType.Type_ImageDownloadAndConvert; }
+            get { return (int)JobType.WebImage; }
         }
         public JobImageDownloadAndConvert()
-            : base(JobType.Type_ImageDownloadAndConvert)
+            : base(JobType.WebImage)
         {
         }
         public JobImageDownloadAndConvert(string sUrl, string sDst, bool bCutImage, Rectangle rect)
-            : base(sUrl, sDst, bCutImage, rect, JobType.Type_ImageDownloadAndConvert) { }
+            : base(sUrl, sDst, bCutImage, rect, JobType.WebImage) { }
         protected override string GetUniqueOutputPath()
         {
             try
@@ -56,7 +56,7 @@ namespace Cylerio.NorbeLor.Jobs
 
             if (File.Exists(sSrc))
             {
-                if (args.status == CachedItemStatus.JustDownloaded ||
+                if (args.status == CachedItemStatus.NeedsUpdate ||
                     !File.Exists(outputFileName))
                 {
                     try
@@ -91,7 +91,7 @@ namespace Cylerio.NorbeLor.Jobs
                         {
                             imageStreamIn.Close();
                         }
-                        args.status = CachedItemStatus.Success;
+                        args.status = CachedItemStatus.Updated;
                     }
                     catch (Exception e)
                     {

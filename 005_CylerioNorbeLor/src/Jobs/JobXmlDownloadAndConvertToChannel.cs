@@ -123,7 +123,7 @@ namespace Cylerio.NorbeLor.Jobs
 			{
 				string sInput = args.fullPathToCachedLocation;
 
-				if ( File.Exists(sInput) && (args.status == CachedItemStatus.stored || !File.Exists(outputFileName)) )
+				if ( File.Exists(sInput) && (args.status == CachedItemStatus.NeedsUpdate || !File.Exists(outputFileName)) )
 				{
 					try
 					{
@@ -143,7 +143,7 @@ namespace Cylerio.NorbeLor.Jobs
 								break;
 						}
 
-						args.status = CachedItemStatus.updated;
+						args.status = CachedItemStatus.Updated;
 					}
 					catch (Exception exc)
 					{

@@ -25,7 +25,7 @@ namespace Cylerio.NorbeLor.Jobs
 		public JobXmlDownloadAndXslTransform() : this(null, null, null, c_tsDefaultPollTime) {}
 
 		public JobXmlDownloadAndXslTransform(string sUrl, string sTemplate, string sOutputChannel, TimeSpan tsPollTime)
-            : base(sUrl, sOutputChannel, tsPollTime, JobType.XML)
+            : base(sUrl, sOutputChannel, tsPollTime, JobType.RSSFeed)
 		{
             m_sTemplate = sTemplate;
         }
@@ -118,7 +118,7 @@ namespace Cylerio.NorbeLor.Jobs
 					string  sInput = args.fullPathToCachedLocation;
 					if (
 						File.Exists(sInput) && 
-						(args.status == CachedItemStatus.stored || !File.Exists(outputFileName))
+						(args.status == CachedItemStatus.NeedsUpdate || !File.Exists(outputFileName))
 						)
 					{
 						if (!File.Exists(m_sTemplate))
@@ -134,7 +134,7 @@ namespace Cylerio.NorbeLor.Jobs
 							xsltTransform = new XsltTransform(m_sTemplate);
 
 						xsltTransform.ApplyTransform(m_sTemplate, sInput, outputFileName);
-						args.status = CachedItemStatus.updated;
+						args.status = CachedItemStatus.Updated;
 					}
 				}
 			}

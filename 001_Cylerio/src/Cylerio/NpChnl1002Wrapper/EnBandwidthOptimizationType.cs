@@ -5,8 +5,10 @@ namespace Cylerio.NpChnl1002Wrapper
 {
     public enum EnBandwidthOptimizationType
     {
-        NotSet,
-        Publisher,
-        Consumer
+        NotSet = 0,
+        None = 0,
+        Publisher = 1,
+        Consumer = 2,
+        Screen
     }
 }

@@ -1,6 +1,10 @@
 namespace Cylerio.NpChnl1002Wrapper
 {
-    public class ManagedObject
+    public interface IManagedObject
+    {
+    }
+
+    public class ManagedObject : IManagedObject
     {
     }
 }

@@ -2,7 +2,11 @@ using System.Collections.Generic;
 
 namespace Cylerio.NpChnl1002Wrapper
 {
-    public class ManagedSlide
+    public interface IManagedSlide
+    {
+    }
+
+    public class ManagedSlide : IManagedSlide
     {
         private readonly List<IManagedObject> m_ObjectList = new List<IManagedObject>();
     }
