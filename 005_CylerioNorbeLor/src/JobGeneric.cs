@@ -115,7 +115,7 @@ namespace Cylerio.NorbeLor
                         JobBase job = JobFactory(reader.Name);
                         if (job != null)
                         {
-                            job.ReadXmlItem(reader, job.GetType().Name, sReferenceDirectory);
+                            job.ReadXmlItem(reader, reader.Name, sReferenceDirectory);
                             if (job.Id == Guid.Empty)
                             {
                                 job.Id = Guid.NewGuid();

@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Cylerio.NorbeLor;
+using Cylerio.NorbeLor.Jobs;
+using Cylerio.TorbeRa;
+using Xunit;
+
+namespace Cylerio.Tests
+{
+	/// <summary>
+	/// The jobs of a configuration file, run as NewsfeedController runs them: read with JobGeneric,
+	/// added to a Replicator, updated, and its state saved to the cache map.
+	/// </summary>
+	public class JobTests : IDisposable
+	{
+		protected readonly string m_sDir = Path.Combine(Path.GetTempPath(), "npsvcs-tests", Guid.NewGuid().ToString());
+		protected readonly TestHttpServer m_server = new TestHttpServer();
+
+		public JobTests()
+		{
+			Directory.CreateDirectory(m_sDir);
+		}
+
+		public void Dispose()
+		{
+			m_server.Dispose();
+			Directory.Delete(m_sDir, true);
+		}
+
+		protected static byte[] Png(int iWidth, int iHeight)
+		{
+			using (Bitmap bitmap = new Bitmap(iWidth, iHeight))
+			using (MemoryStream stream = new MemoryStream())
+			{
+				bitmap.Save(stream, ImageFormat.Png);
+				return stream.ToArray();
+			}
+		}
+
+		protected string Job(string sType, string sUrl, string sDst, string sMore = "")
+		{
+			// one element a line, as JobGeneric writes them
+			return ("<" + sType + "><Enabled>True</Enabled><Url>" + m_server.Prefix + sUrl + "</Url><Dst>" + sDst +
+				"</Dst><PollTime>00:00:00</PollTime><Id>" + Guid.NewGuid() + "</Id>" + sMore + "</" + sType + ">\n").Replace("><", ">\n<");
+		}
+
+		/// <summary>Writes the configuration, then polls it as often as asked; returns the cache map.</summary>
+		protected XDocument Poll(int iTimes, params string[] aJobs)
+		{
+			string sConfig = Path.Combine(m_sDir, "ConversionJobs.xml");
+			File.WriteAllText(sConfig, "<?xml version=\"1.0\"?>\n<items>\n" + string.Concat(aJobs) + "</items>\n");
+			List<JobBase> jobs = new List<JobBase>();
+			JobGeneric.ReadConfigFile(jobs, sConfig);
+			Replicator replicator = new Replicator(Path.Combine(m_sDir, "Cache"));
+			foreach (JobBase job in jobs)
+				replicator.Add(job);
+			string sCacheMap = Path.Combine(m_sDir, "CacheMap.xml");
+			replicator.MergeDataFromCacheMap(sCacheMap);
+			for (int i = 0; i < iTimes; i++)
+			{
+				replicator.Update();
+				replicator.SaveState(sCacheMap);
+			}
+			return XDocument.Load(sCacheMap);
+		}
+
+		protected static string[] Results(XDocument cacheMap)
+		{
+			return cacheMap.Descendants("CCachedItemHttp").Select(e => (string)e.Attribute("Result")).ToArray();
+		}
+
+		[Fact]
+		public void ImageJob_WritesTheCutJpeg_AndTheNextPollOfAnUnchangedFileDownloadsNothing()
+		{
+			m_server.Put("photo.png", Png(200, 100));
+			string sOut = Path.Combine(m_sDir, "out", "photo.jpg");
+
+			XDocument cacheMap = Poll(2, Job("JobImageDownloadAndConvert", "photo.png", sOut, "<CutImage>true</CutImage><Rect>10,20,50,40</Rect>"));
+
+			using (Image image = Image.FromFile(sOut))
+			{
+				Assert.Equal(ImageFormat.Jpeg.Guid, image.RawFormat.Guid);
+				Assert.Equal(new Size(50, 40), image.Size);
+			}
+			Assert.Equal(new[] { "GET photo.png", "GET photo.png conditional" }, m_server.Requests);
+			Assert.Equal(new[] { "Not modified" }, Results(cacheMap));
+			XElement item = cacheMap.Descendants("CCachedItemHttp").Single();
+			Assert.True(DateTime.Parse((string)item.Attribute("LastTimeUpdated")) > DateTime.Now.AddMinutes(-1));
+		}
+
+		[Fact]
+		public void XslTransformJob_WritesTheTransformedOutput()
+		{
+			m_server.Put("data.xml", "<list><entry>Alpha</entry><entry>Beta</entry></list>");
+			string sTemplate = Path.Combine(m_sDir, "page.xslt");
+			File.WriteAllText(sTemplate, "<xsl:stylesheet version=\"1.0\" xmlns:xsl=\"http://www.w3.org/1999/XSL/Transform\"><xsl:output method=\"html\"/>" +
+				"<xsl:template match=\"/\"><ul><xsl:for-each select=\"list/entry\"><li><xsl:value-of select=\".\"/></li></xsl:for-each></ul></xsl:template></xsl:stylesheet>");
+			string sOut = Path.Combine(m_sDir, "out", "data.html");
+
+			Poll(1, Job("JobXmlDownloadAndXslTransform", "data.xml", sOut, "<Template>page.xslt</Template>"),
+				Job("JobImageDownloadAndConvert", "photo.png", Path.Combine(m_sDir, "out", "later.jpg")));
+
+			Assert.Equal("<ul><li>Alpha</li><li>Beta</li></ul>", System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(sOut), "\\s", ""));
+			Assert.Contains("GET photo.png", m_server.Requests);
+		}
+
+		[Fact]
+		public void AFailedDownload_LeavesItsResultText_AndTheOtherJobsRun()
+		{
+			m_server.Put("photo.png", Png(20, 10));
+			string sOut = Path.Combine(m_sDir, "out", "photo.png");
+
+			XDocument cacheMap = Poll(1, Job("JobImageDownloadAndConvert", "missing.png", Path.Combine(m_sDir, "out", "missing.jpg")),
+				Job("JobImageDownloadAndConvert", "photo.png", sOut));
+
+			Assert.Contains("404", Results(cacheMap)[0]);
+			Assert.False(File.Exists(Path.Combine(m_sDir, "out", "missing.jpg")));
+			Assert.True(File.Exists(sOut));
+		}
+
+		[Fact]
+		public void WrittenConfiguration_ReadsBackEveryJobWithItsSettings()
+		{
+			string sConfig = Path.Combine(m_sDir, "ConversionJobs.xml");
+			JobImageDownloadAndConvert image = new JobImageDownloadAndConvert("http://127.0.0.1/a.png", Path.Combine(m_sDir, "a.jpg"), true, new Rectangle(1, 2, 3, 4));
+			image.PollTime = TimeSpan.FromMinutes(5);
+			JobXmlDownloadAndConvertToChannel feed = new JobXmlDownloadAndConvertToChannel("http://127.0.0.1/f.rss?x=1&y=2", Path.Combine(m_sDir, "t.xslt"), Path.Combine(m_sDir, "f.chn"));
+			List<JobBase> jobs = new List<JobBase> { image, feed };
+			foreach (JobBase job in jobs)
+				job.Id = Guid.NewGuid();
+			JobGeneric.WriteConfigFile(jobs, sConfig, null);
+
+			List<JobBase> read = new List<JobBase>();
+			JobGeneric.ReadConfigFile(read, sConfig);
+
+			JobImageDownloadAndConvert image2 = Assert.IsType<JobImageDownloadAndConvert>(read[0]);
+			Assert.Equal(new Rectangle(1, 2, 3, 4), image2.ImageRectangle);
+			Assert.True(image2.CutImage);
+			Assert.Equal(TimeSpan.FromMinutes(5), image2.PollTime);
+			JobXmlDownloadAndConvertToChannel feed2 = Assert.IsType<JobXmlDownloadAndConvertToChannel>(read[1]);
+			Assert.Equal(feed.Url, feed2.Url);
+			Assert.Equal(feed.Template, feed2.Template);
+			Assert.Equal(feed.Id, feed2.Id);
+		}
+	}
+}
