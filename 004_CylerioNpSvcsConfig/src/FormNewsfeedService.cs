@@ -53,7 +53,7 @@ namespace Cylerio.NpSvcsConfig
 		/// support is switched on only when that value contains one of three listed substrings, and
 		/// a missing key leaves it off.
 		/// </summary>
-		private const string stXL_SUBKEY = "\\Excel.Application\\CurVer";
+		private const string stXL_SUBKEY = "Excel.Application\\CurVer";
 		private const string WorkDirTag = "WorkDir";
 		private const string PublicationDirTag = "PublicationDir";
 		private const string DefaultTemplateTag = "DefaultTemplate";
