@@ -607,7 +607,7 @@ namespace Cylerio.NpSvcsConfig
 
 				m_WindowState = new PersistWindowState { Parent = this, RegistryPath = subPathRegistryNpSvcsConfig };
 
-				m_sc = new ServiceController { ServiceName = "NpSvcs" };
+				m_sc = new ServiceController("NpSvcs");
 				string mediaPublishingServerExeLocation = asm.Location;
 				// A relative config path is resolved against this executable's folder, e.g.
 				// jobs.xml becomes jobs.xml inside the folder of the running assembly.
@@ -762,7 +762,7 @@ namespace Cylerio.NpSvcsConfig
 			}
 			catch (Exception)
 			{
-				if (toolStripStatusLabel2 != null && m_sc != null) toolStripStatusLabel2.Text = "Service state: no " + m_sc.ServiceName + " installed";
+				if (toolStripStatusLabel2 != null && m_sc != null) toolStripStatusLabel2.Text = "Service state: no NpSvcs installed";
 				if (btnStartService != null) btnStartService.Enabled = false;
 				if (btnStopService != null) btnStopService.Enabled = false;
 				m_bServiceInstalled = false;
