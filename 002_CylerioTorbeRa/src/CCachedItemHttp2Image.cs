@@ -90,6 +90,8 @@ namespace Cylerio.TorbeRa
             try
             {
                 StartProcess();
+                if (!File.Exists(m_sCachedNameInternal))
+                    m_sResult = "The page could not be captured.";
                 return File.Exists(m_sCachedNameInternal);
             }
             catch (Exception e)

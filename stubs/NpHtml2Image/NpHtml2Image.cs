@@ -66,16 +66,15 @@ namespace Cylerio.NpNetUtils.HtmlToImage
 					RedirectStandardError = true,
 					RedirectStandardOutput = true
 				};
-				string sOutput;
 				using (Process process = Process.Start(startInfo))
 				{
 					process.StandardOutput.ReadToEndAsync();
-					sOutput = process.StandardError.ReadToEnd();
+					process.StandardError.ReadToEnd();
 					process.WaitForExit();
 				}
 				if (!File.Exists(sShot))
 				{
-					ErrorMessage = "The page could not be captured: " + sOutput.Trim();
+					ErrorMessage = "The page " + m_sUrl + " could not be captured.";
 					return false;
 				}
 				using (Image shot = Image.FromFile(sShot))

@@ -87,5 +87,33 @@ namespace Cylerio.Tests
 			Assert.Equal(feed.Template, feed2.Template);
 			Assert.Equal(feed.Id, feed2.Id);
 		}
+
+		[Fact]
+		public void HtmlJob_WritesThePictureOfThePage_CutToItsRectangle()
+		{
+			m_server.Put("page.html", "<html><body style=\"margin:0;background:#3060c0\"><div style=\"width:200px;height:100px;background:#e04020\"></div></body></html>");
+			string sOut = Path.Combine(m_sDir, "out", "page.jpg");
+
+			Poll(1, Job("JobHtmlDownloadAndConvertToImage", "page.html", sOut,
+				"<CutImage>true</CutImage><Rect>150,50,100,100</Rect><BrowserWidth>400</BrowserWidth><BrowserHeight>300</BrowserHeight>"));
+
+			using (Bitmap image = new Bitmap(sOut))
+			{
+				Assert.Equal(new Size(100, 100), image.Size);
+				Assert.True(image.GetPixel(20, 20).R > 200, "the red block of the page");
+				Assert.True(image.GetPixel(80, 80).B > 150, "the blue background of the page");
+			}
+		}
+
+		[Fact]
+		public void HtmlJob_OfAPageThatDoesNotAnswer_LeavesAResultAndNoImage()
+		{
+			string sOut = Path.Combine(m_sDir, "out", "page.jpg");
+
+			XDocument cacheMap = Poll(1, Job("JobHtmlDownloadAndConvertToImage", "page.html", sOut).Replace(m_server.Prefix, "http://127.0.0.1:1/"));
+
+			Assert.False(File.Exists(sOut));
+			Assert.Equal("The page could not be captured.", (string)cacheMap.Descendants("CCachedItemHttp2Image").Single().Attribute("Result"));
+		}
 	}
 }
