@@ -33,6 +33,13 @@ namespace Cylerio.NorbeLor
 		[DllImport("EMF2BMPConvertor.dll", EntryPoint = "?ConvertToBMP@CConvertEMFToBMP@@QAEHPBD0HH@Z")]
         private static extern int ConvertToBMP(string strFileName, string strBMPFile, Int32 width, Int32 height);
 
+		// Only a COM object is released through Marshal; an object of Excel's stand-in is none.
+		private static void ReleaseComObject(object o)
+		{
+			if (Marshal.IsComObject(o))
+				Marshal.FinalReleaseComObject(o);
+		}
+
 		private Excel.Application ExcelApplication
 		{
 			get
@@ -239,7 +246,7 @@ namespace Cylerio.NorbeLor
 				if (application != null)
 				{
 					application.Quit();
-					Marshal.FinalReleaseComObject(application);
+					ReleaseComObject(application);
 					application = null;
 				}
 				Thread.CurrentThread.CurrentCulture = oldCI;
@@ -265,7 +272,7 @@ namespace Cylerio.NorbeLor
 					true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t",
 					false, false, 0, true,
 					1, 0);
-				    Marshal.FinalReleaseComObject(wbs);
+				    ReleaseComObject(wbs);
 	            }
 			}
 			catch(Exception exc)
@@ -303,10 +310,10 @@ namespace Cylerio.NorbeLor
 						breakLoop = true;
 					}
 					if (breakLoop == true) {break;}
-					Marshal.FinalReleaseComObject(sheetObject);
+					ReleaseComObject(sheetObject);
 				}
 
-				Marshal.FinalReleaseComObject(sheets);
+				ReleaseComObject(sheets);
 			}
 		}
 
@@ -331,7 +338,7 @@ namespace Cylerio.NorbeLor
 		public bool SetRange(string minimum, string maximum)
 		{
 			currentRange = null;
-			bool b = false;
+			bool b = currentChart != null;
 			try
 			{
 				if (currentWorksheet != null)
@@ -368,19 +375,19 @@ namespace Cylerio.NorbeLor
 		{
 			if (currentRange != null)
 			{
-				Marshal.FinalReleaseComObject(currentRange);
+				ReleaseComObject(currentRange);
 				currentRange = null;
 			}
 
 			if (currentWorksheet != null)
 			{
-				Marshal.FinalReleaseComObject(currentWorksheet);
+				ReleaseComObject(currentWorksheet);
 				currentWorksheet = null;
 			}
 
 			if (currentChart != null)
 			{
-				Marshal.FinalReleaseComObject(currentChart);
+				ReleaseComObject(currentChart);
 				currentChart = null;
 			}
 
@@ -389,7 +396,7 @@ namespace Cylerio.NorbeLor
 				try
 				{
 					currentWorkbook.Close(false, Type.Missing, Type.Missing); 
-					Marshal.FinalReleaseComObject(currentWorkbook);
+					ReleaseComObject(currentWorkbook);
 					currentWorkbook = null;
 				}
 				catch (Exception exc)
