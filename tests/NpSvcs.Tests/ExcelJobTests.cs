@@ -4,6 +4,8 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using Cylerio.NorbeLor;
+using Microsoft.Office.Interop.Excel;
 using Xunit;
 
 namespace Cylerio.Tests
@@ -61,6 +63,28 @@ namespace Cylerio.Tests
 
 			Assert.Equal(new[] { "Image could not be created.", "File could not be loaded." }, Results(cacheMap));
 			Assert.Empty(Directory.GetFiles(Path.Combine(m_sDir, "out")));
+		}
+
+		[Fact]
+		public void ExcelDialogPath_ListsTheSheets_AndAWorksheetGivesItsUsedRange()
+		{
+			string sFile = Path.Combine(m_sDir, "book.xlsx");
+			File.WriteAllBytes(sFile, Workbook());
+			Excel2ImageConvertor convertor = Excel2ImageConvertor.Excel2ImageConvertorInstance;
+			convertor.ExcelFileName = sFile;
+			try
+			{
+				Assert.True(convertor.LoadExcelFile());
+				Assert.Equal(new[] { "Data", "Chart1" }, convertor.Sheets.Cast<object>()
+					.Select(o => o is Worksheet ? ((Worksheet)o).Name : ((Chart)o).Name));
+				convertor.SetSheet("Data");
+				Assert.Equal("A1", convertor.Minimum);
+				Assert.Equal("C5", convertor.Maximum);
+			}
+			finally
+			{
+				convertor.CloseWorkbook(true);
+			}
 		}
 	}
 }
