@@ -2,7 +2,7 @@
  * Service class that the control manager drives. On construction it records the assembly name and
  * version under HKLM Software\Cylerio\NpSvcs and creates a NewsfeedController. Start and stop are
  * forwarded to that controller. Custom control codes from 128 upward map to CustomCommand values,
- * and ConfigfileLocationChanged makes the controller handle a moved configuration file.
+ * and PositionOfConfigFileHasChanged makes the controller handle a moved configuration file.
  */
 using System;
 using System.ComponentModel;

@@ -687,7 +687,7 @@ namespace Cylerio.NpSvcsConfig
 		}
 		#endregion
 		/// <summary>
-		/// Sends a custom control code to the service, such as NewConfigInvalidate after another
+		/// Sends a custom control code to the service, such as PositionOfConfigFileHasChanged after another
 		/// config file is opened. Nothing is sent once the service is known to be missing, and a
 		/// failure is only traced.
 		/// </summary>
@@ -1503,7 +1503,7 @@ namespace Cylerio.NpSvcsConfig
 
 		/// <summary>
 		/// Only an .xml choice is taken. The jobs are reread into m_jobs, the list rebuilt, the
-		/// path stored in the shared key and the service sent NewConfigInvalidate; if a step
+		/// path stored in the shared key and the service sent PositionOfConfigFileHasChanged; if a step
 		/// throws, m_sConfigFile already names the new file and the rest is skipped.
 		/// </summary>
 		private void openToolStripMenuItem_Click(object sender, EventArgs e)

@@ -5,22 +5,8 @@ using Xunit;
 
 namespace Cylerio.Tests
 {
-	public class FileRequestUtilTests : IDisposable
+	public class FileRequestUtilTests : JobTestBase
 	{
-		private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "npsvcs-tests", Guid.NewGuid().ToString());
-		private readonly TestHttpServer m_server = new TestHttpServer();
-
-		public FileRequestUtilTests()
-		{
-			Directory.CreateDirectory(m_sDir);
-		}
-
-		public void Dispose()
-		{
-			m_server.Dispose();
-			Directory.Delete(m_sDir, true);
-		}
-
 		[Fact]
 		public void UniversalGet_SendsBasicCredentials_AndAFailureKeepsThePreviousCopy()
 		{
