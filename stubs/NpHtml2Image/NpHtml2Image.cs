@@ -1,7 +1,8 @@
 /*
  * Stand-in for the page renderer (NpHtml2Image): the page is not rendered here but handed to
  * Debian's chromium in headless mode, whose screenshot is written to the image file in the format
- * of its extension, scaled to the thumb size when one is given.
+ * of its extension, scaled to the thumb size when one is given. Credentials go in the page's URL;
+ * the proxy's credentials are taken, since chromium has no switch for them.
  */
 using System;
 using System.Diagnostics;
@@ -59,7 +60,7 @@ namespace Cylerio.NpNetUtils.HtmlToImage
 				if (m_iWaitTime > 0)
 					sArgs += " --virtual-time-budget=" + m_iWaitTime;
 				if (!string.IsNullOrEmpty(m_sProxyAddress))
-					sArgs += " --proxy-server=\"" + m_sProxyAddress + "\"";
+					sArgs += " --proxy-server=\"" + m_sProxyAddress.TrimEnd('/') + "\"";
 				ProcessStartInfo startInfo = new ProcessStartInfo(Environment.GetEnvironmentVariable("CHROMIUM") ?? "chromium", sArgs + " \"" + sUrl + "\"")
 				{
 					UseShellExecute = false,

@@ -28,7 +28,7 @@ namespace Cylerio.NpNetUtils.HtmlToImage
 				}
 				else if (args[i] == "-p" && i + 1 < args.Length)
 				{
-					sProxy = "http://" + args[++i];
+					sProxy = args[++i];
 					if (i + 2 < args.Length && args[i + 1] != "-a")
 					{
 						sProxyUserName = args[++i];
