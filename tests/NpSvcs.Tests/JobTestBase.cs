@@ -6,9 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Cylerio.NorbeLor;
-using Cylerio.NorbeLor.Jobs;
 using Cylerio.TorbeRa;
-using Xunit;
 
 namespace Cylerio.Tests
 {
