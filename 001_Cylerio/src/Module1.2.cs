@@ -383,8 +383,14 @@ internal unsafe partial class Module1
         xmlWriterSettings.NewLineOnAttributes = true;
         xmlWriterSettings.OmitXmlDeclaration = true;
         XmlWriter xmlWriter = XmlWriter.Create(new string(pszChannel), xmlWriterSettings);
-        SaveToXml(a, xmlWriter, Path.GetDirectoryName(new string(pszChannel)));
-        xmlWriter.Close();
+        try
+        {
+            SaveToXml(a, xmlWriter, Path.GetDirectoryName(new string(pszChannel)));
+        }
+        finally
+        {
+            xmlWriter.Close();
+        }
     }
 
     internal static NpLib.IChannel* CreateChannelCopy(NpLib.CChannel* a)

@@ -504,7 +504,7 @@ internal partial class Module1
     }
 
     internal unsafe static NpLib.enJustificationVertical GetVerticalAlignment(NpLib.CObjContentsText *text) {
-        return (NpLib.enJustificationVertical)(*(int *)((IntPtr)text + 92));
+        return (NpLib.enJustificationVertical)(*(int *)((IntPtr)text - 104));
     }
 
     internal unsafe static void SetVerticalAlignment(NpLib.CObjContentsText *text, NpLib.enJustificationVertical alignment) {

@@ -256,15 +256,16 @@ internal unsafe partial class Module1
 	internal static uint FactoryRelease(CNpFactory* factory)
 	{
 		int* refCount = (int*)((IntPtr)factory + 4);
+		int count = InterlockedDecrement(refCount);
 		uint result;
-		if (InterlockedDecrement(refCount) == 0)
+		if (count == 0)
 		{
 			delete((void*)factory);
 			result = 0U;
 		}
 		else
 		{
-			result = (uint)(*refCount);
+			result = (uint)count;
 		}
 		return result;
 	}

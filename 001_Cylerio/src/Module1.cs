@@ -388,9 +388,10 @@ internal partial class Module1
     internal static unsafe void ReleaseBstrWrapper(_bstr_t* wrapper)
     {
         uint data = (uint)(*(int*)wrapper);
-        if (data != 0u)
+        if (data != 0u && InterlockedDecrement((int*)(data + 8u)) == 0)
         {
-            InterlockedIncrement((int*)(data + 8u));
+            ReleaseBstrData((_bstr_t.Data_t*)data);
+            delete((void*)data);
         }
     }
 

@@ -1,5 +1,5 @@
 /*
- * Defines the three bandwidth-optimization modes that callers pass to the channel parse.
+ * Defines the bandwidth-optimization modes that callers pass to the channel parse.
  */
 namespace Cylerio.NpChnl1002Wrapper
 {
