@@ -89,10 +89,11 @@ namespace Cylerio.TorbeRa
         {
             try
             {
-                StartProcess();
-                if (!File.Exists(m_sCachedNameInternal))
-                    m_sResult = "The page could not be captured.";
-                return File.Exists(m_sCachedNameInternal);
+                // a file left from an earlier capture is no success of this one
+                if (StartProcess() && File.Exists(m_sCachedNameInternal))
+                    return true;
+                m_sResult = "The page could not be captured.";
+                return false;
             }
             catch (Exception e)
             {

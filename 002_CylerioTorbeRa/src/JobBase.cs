@@ -181,6 +181,7 @@ namespace Cylerio.TorbeRa
             catch( Exception e )
             {
                 Trace.WriteLine( "JobBase::ReadXmlItem: Exception " + CLog.DescribeException(e) );
+                throw;
             }
         }
 
@@ -237,7 +238,7 @@ namespace Cylerio.TorbeRa
         protected virtual void WriteElements(XmlWriter xmlWriter)
         {
             xmlWriter.WriteElementString(enabledTag, m_bEnabled.ToString());
-            if (m_sUrl.IndexOfAny(new char[]{'&', '?', '='}) != -1)
+            if (m_sUrl != null && m_sUrl.IndexOfAny(new char[]{'&', '?', '='}) != -1)
             {
                 xmlWriter.WriteStartElement(urlTag);
                 xmlWriter.WriteRaw("<![CDATA["+m_sUrl+"]]>");

@@ -212,9 +212,15 @@ namespace Cylerio.TorbeRa
                 xmlReaderSettings.ProhibitDtd = false;
                 xmlReaderSettings.XmlResolver = null;
 		        XmlReader reader = XmlReader.Create(sUrlXmlFile, xmlReaderSettings);
-                reader.MoveToElement();
-		        ParseElement( reader, 0, aParts, aXmlItems, ref listOfItems );
-		        reader.Close();
+		        try
+		        {
+                    reader.MoveToElement();
+		            ParseElement( reader, 0, aParts, aXmlItems, ref listOfItems );
+		        }
+		        finally
+		        {
+		            reader.Close();
+		        }
 		    }
 		}
 		#endregion

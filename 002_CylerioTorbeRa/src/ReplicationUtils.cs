@@ -30,6 +30,9 @@ namespace Cylerio.TorbeRa
 
 						if ( Uri.TryCreate( sDirectoryToAppendToRelativePaths, UriKind.RelativeOrAbsolute, out uriBase ) )
 						{
+							// a relative directory is taken from the current directory
+							if ( !uriBase.IsAbsoluteUri )
+								uriBase = new Uri( Path.GetFullPath( sDirectoryToAppendToRelativePaths ) );
 							string sBaseNameFromTo = Path.GetFileName( uriBase.LocalPath );
 							string sBaseNameOriginal = Path.GetFileName( uri.LocalPath );
 							if ( sBaseNameFromTo.Length > 0 )

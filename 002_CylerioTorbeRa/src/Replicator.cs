@@ -151,7 +151,7 @@ namespace Cylerio.TorbeRa
 		{
 			string sDir = Path.GetDirectoryName( sFile );
 
-			if ( !Directory.Exists( sDir ) )
+			if ( sDir.Length > 0 && !Directory.Exists( sDir ) )
 				return;
 
 			string sFileTmp = Path.ChangeExtension( sFile, "nw.xml" );

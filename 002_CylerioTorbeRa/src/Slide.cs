@@ -68,7 +68,8 @@ namespace Cylerio.TorbeRa
 						case XmlNodeType.Element:
 							if ( reader.Name == typeof( SlideObject ).Name )
 							{
-								SlideObject o = new SlideObject();
+								XmlSerializer ser = new XmlSerializer( typeof( SlideObject ) );
+								SlideObject o = ( SlideObject )ser.Deserialize( reader.ReadSubtree() );
 								AddObject( o );
 							}
 							else
@@ -89,6 +90,7 @@ namespace Cylerio.TorbeRa
 			{
 				Trace.WriteLine( "Exception in Slide.Read" );
 				Trace.WriteLine( CLog.DescribeException( e ) );
+				throw;
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace Cylerio.TorbeRa
 	{
 		#region ICloneable Members
 
-		public object Clone()
+		public virtual object Clone()
 		{
 			return MemberwiseClone();
 		}
@@ -97,7 +97,7 @@ namespace Cylerio.TorbeRa
 
         public SlideObject( SlideObject r )
         {
-            m_shape = r.m_shape;
+            m_shape = r.m_shape == null ? null : ( CShapeRectangle )r.m_shape.Clone();
             m_border = r.m_border;
             m_background = r.m_background;
             m_text = r.m_text;
@@ -122,6 +122,14 @@ namespace Cylerio.TorbeRa
 			m_shape = new CShapeRectangle( x, y, w, h );
 		}
 		#endregion
+
+		/// <summary>
+		/// A copy with its own shape, so that moving or selecting it leaves this object as it is.
+		/// </summary>
+		public override object Clone()
+		{
+			return new SlideObject( this );
+		}
 
 		public override bool Selected
 		{
@@ -181,7 +189,7 @@ namespace Cylerio.TorbeRa
 			{
 				foreach ( object item in parts )
 				{
-					if ( item != null )
+					if ( item != null && item != m_shape )
 					{
 						sb.Append( item.ToString() );
 					}
@@ -218,6 +226,7 @@ namespace Cylerio.TorbeRa
 				    g.DrawRectangle( pen, r );
 			    }
             }
+			pen.Dispose();
 		}
 
 		public void DrawHandles( Graphics g )

@@ -532,17 +532,17 @@ namespace Cylerio.TorbeRa
 		public CSlideObjectText() { }
 
 		[Browsable(false), XmlElement("TextFont")]
-		private string XmlFont
+		public string XmlFont
 		{
 			get
 			{
-				System.ComponentModel.TypeConverter c = System.ComponentModel.TypeDescriptor.GetConverter(m_font);
-				return c.ConvertTo(m_font, typeof(string)) as string;
+				System.ComponentModel.TypeConverter c = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Drawing.Font));
+				return c.ConvertToInvariantString(m_font);
 			}
 			set
 			{
-				System.ComponentModel.TypeConverter c = System.ComponentModel.TypeDescriptor.GetConverter(m_font);
-				m_font = c.ConvertFrom(value) as System.Drawing.Font;
+				System.ComponentModel.TypeConverter c = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Drawing.Font));
+				m_font = c.ConvertFromInvariantString(value) as System.Drawing.Font;
 			}
 
 		}
@@ -555,7 +555,7 @@ namespace Cylerio.TorbeRa
 		}
 
 		[Browsable(false), XmlElement("TextColor")]
-		private string XmlTextColor
+		public string XmlTextColor
 		{
 			get
 			{
