@@ -96,23 +96,29 @@ namespace Cylerio.NpSvcs
 			base.OnAfterInstall(savedState);
 
 			//Start the service
-			ServiceController sc = new ServiceController();
-			sc.ServiceName = "NpSvcs"; // Must match Service.ServiceName !
-			// Only a Stopped service is started; any other status is left as it is.
-			if (sc.Status == ServiceControllerStatus.Stopped)
+			using (ServiceController sc = new ServiceController())
 			{
-				// Start the service if the current status is stopped.
+				sc.ServiceName = "NpSvcs"; // Must match Service.ServiceName !
+				// Only a Stopped service is started; any other status is left as it is.
+				if (sc.Status == ServiceControllerStatus.Stopped)
+				{
+					// Start the service if the current status is stopped.
 
-				try
-				{
-					// Start the service, and wait until its status is "Running".
-					sc.Start();
-					// With no timeout this blocks until the service reports Running.
-					sc.WaitForStatus(ServiceControllerStatus.Running);
-				}
-				catch (InvalidOperationException)
-				{
-					Trace.WriteLine("Could not start the NpSvcs service.");
+					try
+					{
+						// Start the service, and wait until its status is "Running".
+						sc.Start();
+						// A service that stops again during its start is not waited for past the timeout.
+						sc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
+					}
+					catch (InvalidOperationException)
+					{
+						Trace.WriteLine("Could not start the NpSvcs service.");
+					}
+					catch (System.ServiceProcess.TimeoutException)
+					{
+						Trace.WriteLine("Could not start the NpSvcs service.");
+					}
 				}
 			}
 		}
@@ -149,11 +155,11 @@ namespace Cylerio.NpSvcs
 				try
 				{
 					string serviceFilePath = Context.Parameters["assemblypath"];
-					// The executable name without extension is appended and then removed again by
-					// GetDirectoryName. For an executable named NpSvcs.exe, the path ends in
-					// Cylerio\NpSvcs and the folder deleted is its Cylerio parent.
+					// For an executable named NpSvcs.exe, the path ends in Cylerio\NpSvcs: that folder
+					// is deleted with its cache files, then its Cylerio parent if nothing else is left in it.
 					string localSettingsPath = Path.Combine(@"C:\Documents and Settings\LocalService\Local Settings\Application Data\Cylerio", Path.GetFileNameWithoutExtension(serviceFilePath));
 					Context.LogMessage("About to delete " + localSettingsPath);
+					Directory.Delete(localSettingsPath, true);
 					string removeDirectoryPath = System.IO.Path.GetDirectoryName(localSettingsPath);
 					Directory.Delete(removeDirectoryPath);
 				}
