@@ -29,6 +29,8 @@ namespace Cylerio.NorbeLor
 
 		[DllImport("gdi32")]
 		public static extern int GetEnhMetaFileBits(int hemf,int cbBuffer,Byte[] lpbBuffer);
+		[DllImport("gdi32")]
+		public static extern bool DeleteEnhMetaFile(int hemf);
 
 		[DllImport("EMF2BMPConvertor.dll", EntryPoint = "?ConvertToBMP@CConvertEMFToBMP@@QAEHPBD0HH@Z")]
         private static extern int ConvertToBMP(string strFileName, string strBMPFile, Int32 width, Int32 height);
@@ -282,7 +284,7 @@ namespace Cylerio.NorbeLor
 				return false;
 			}
 
-			return true;
+			return currentWorkbook != null;
 		}
 
 		public void SetSheet(string sheetName)
@@ -432,9 +434,13 @@ namespace Cylerio.NorbeLor
 							int henhmetafile = metafile.GetHenhmetafile().ToInt32();
 							int iBits = GetEnhMetaFileBits(henhmetafile,0,null);
 							byte[] arrBits = new byte[iBits];
-                            if (GetEnhMetaFileBits(henhmetafile, iBits, arrBits) <= 0)
+							bool bBits = GetEnhMetaFileBits(henhmetafile, iBits, arrBits) > 0;
+							DeleteEnhMetaFile(henhmetafile);
+							metafile.Dispose();
+                            if (!bBits)
 							{
 								Trace.WriteLine("Excel2ImageConvertor::CreateImage: GetEnhMetaFileBits Failed!" );
+								return false;
 							}
 							string directoryName = Path.GetDirectoryName(imageFileName);
 							string fileName = Path.GetFileNameWithoutExtension(imageFileName);
@@ -453,7 +459,7 @@ namespace Cylerio.NorbeLor
 								Trace.WriteLine("Excel2ImageConvertor::CreateImageFromWorkSheet: Exception " 
 									+ exc);
 							}
-							return true;
+							return error == 0;
 						}
 						else
 						{
@@ -497,7 +503,7 @@ namespace Cylerio.NorbeLor
 				string column = System.Convert.ToChar(65+first).ToString();
 				if (second > 0)
 				{
-					column = System.Convert.ToChar(64 + second).ToString() + column;
+					column = GetColumn(second) + column;
 				}
 				return column;
 			}

@@ -26,8 +26,10 @@ namespace Cylerio.NorbeLor
                     string sReferenceDirectory = Path.GetDirectoryName(sFile);
                     bNewIdsGenerated = ReadConfigFile(col, reader, sReferenceDirectory);
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    Trace.WriteLine(CLog.DescribeException(e));
+                    throw;
                 }
                 finally
                 {
@@ -138,10 +140,11 @@ namespace Cylerio.NorbeLor
         }
         static void WriteConfigFile(ICollection<JobBase> col, string sFile)
         {
+            XmlWriter writer = null;
             try
             {
                 XmlWriterSettings settings = new XmlWriterSettings { Indent = true };
-                XmlWriter writer = XmlWriter.Create(sFile, settings);
+                writer = XmlWriter.Create(sFile, settings);
                 if (writer != null)
                 {
                     writer.WriteStartDocument();
@@ -182,6 +185,11 @@ Player.
             catch (Exception e)
             {
                 Trace.WriteLine(CLog.DescribeException(e));
+            }
+            finally
+            {
+                if (writer != null)
+                    writer.Close();
             }
         }
     }

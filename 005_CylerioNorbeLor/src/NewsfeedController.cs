@@ -17,7 +17,7 @@ namespace Cylerio.NorbeLor
 	{
 		const double minimumTimeSpan = 10;
 		static FileSystemWatcher m_watcher;
-		AutoResetEvent m_evConfigChanged;
+		readonly AutoResetEvent m_evConfigChanged = new AutoResetEvent(false);
 		Thread m_workerThread;
 		string m_sConfigFile;
 		readonly RegistryKey m_keySettings;
@@ -58,9 +58,12 @@ namespace Cylerio.NorbeLor
 		public void Stop()
 		{
 			SendStateInformation("Next update check: when started");
+			if (m_workerThread == null)
+				return;
 			m_workerThread.Priority = ThreadPriority.Normal;
 			m_stopThread = true;
-			m_replicatorJobUrls.Close();
+			if (m_replicatorJobUrls != null)
+				m_replicatorJobUrls.Close();
 			m_evConfigChanged.Set();
 			int counter = 0;
 			while (!threadStopped)
@@ -84,6 +87,8 @@ namespace Cylerio.NorbeLor
 					m_sConfigFile = sConfigFile;
 					InitializeWatcher(m_sConfigFile);
 					m_evConfigChanged.Set();
+					if (m_workerThread == null)
+						StartWorkerThread();
 				}
 			}
 		}
@@ -119,10 +124,10 @@ namespace Cylerio.NorbeLor
 						{
 							timeSpan = TimeSpan.FromSeconds(minimumTimeSpan);
 						}
-						else if (timeSpan > TimeSpan.FromTicks(Int32.MaxValue))
+						else if (timeSpan > TimeSpan.FromMilliseconds(Int32.MaxValue - 1))
 						{
 							// WaitAny breaks with Int32.MaxValue millisecs or larger
-							timeSpan = TimeSpan.FromTicks(Int32.MaxValue);
+							timeSpan = TimeSpan.FromMilliseconds(Int32.MaxValue - 1);
 						}
 						int idx = WaitHandle.WaitAny(aEvents, timeSpan, false);
 						switch (idx)
@@ -194,7 +199,7 @@ namespace Cylerio.NorbeLor
 			{
 				Directory.CreateDirectory(m_watcher.Path);
 			}
-			m_watcher.NotifyFilter = NotifyFilters.LastWrite;
+			m_watcher.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.FileName;
 			m_watcher.Filter = Path.GetFileName(configFile); // only watch this file
 			m_watcher.EnableRaisingEvents = true;
 		}
@@ -287,7 +292,6 @@ namespace Cylerio.NorbeLor
 			};
 			m_workerThread.SetApartmentState(ApartmentState.STA);
 			m_workerThread.Start();
-			m_evConfigChanged = new AutoResetEvent(false);
 		}
 
 		void StoreVersionInformation()
@@ -318,14 +322,17 @@ namespace Cylerio.NorbeLor
 
 		void ApplyConfigurationChanges()
 		{
-			foreach (JobBase job in aJobs)
-			{
-				job.Dispose();
-			}
-			aJobs.Clear();
 			try
 			{
-				JobGeneric.ReadConfigFile(aJobs, m_sConfigFile);
+				// the jobs in use stay until the changed file has been read
+				List<JobBase> jobs = new List<JobBase>();
+				JobGeneric.ReadConfigFile(jobs, m_sConfigFile);
+				foreach (JobBase job in aJobs)
+				{
+					job.Dispose();
+				}
+				aJobs.Clear();
+				aJobs.AddRange(jobs);
 				m_bNothingToDo = aJobs.Count > 0 ? false : true;
 				var replicator = new Replicator(m_sCacheDir);
 				foreach (JobBase job in aJobs)

@@ -89,6 +89,15 @@ namespace Cylerio.Tests
 		}
 
 		[Fact]
+		public void AConfigurationCutShort_IsReportedToTheReader()
+		{
+			string sConfig = Path.Combine(m_sDir, "ConversionJobs.xml");
+			File.WriteAllText(sConfig, "<?xml version=\"1.0\"?>\n<items>\n" + Job("JobImageDownloadAndConvert", "a.png", "a.jpg") + Job("JobImageDownloadAndConvert", "b.png", "b.jpg").Substring(0, 60));
+
+			Assert.Throws<System.Xml.XmlException>(() => JobGeneric.ReadConfigFile(new List<JobBase>(), sConfig));
+		}
+
+		[Fact]
 		public void HtmlJob_WritesThePictureOfThePage_CutToItsRectangle()
 		{
 			m_server.Put("page.html", "<html><body style=\"margin:0;background:#3060c0\"><div style=\"width:200px;height:100px;background:#e04020\"></div></body></html>");

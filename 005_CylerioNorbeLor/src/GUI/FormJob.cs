@@ -248,6 +248,9 @@ namespace Cylerio.NorbeLor.GUI
             base.OnClosed(e);
             try
             {
+                // no test was run, so there is no test download to delete
+                if (filePath == null)
+                    return;
                 string directory = Path.GetDirectoryName(filePath);
                 string mask = Path.GetFileNameWithoutExtension(filePath);
                 string[] files = Directory.GetFiles(defaultWorkDir, mask + ".*");
@@ -530,11 +533,14 @@ namespace Cylerio.NorbeLor.GUI
 
             ThreadPool.QueueUserWorkItem(Download);
 
+            // no second test and no OK while this one runs
+            Enabled = false;
             while (!threadFinished)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
+            Enabled = true;
         }
 
         private void Download(object state)

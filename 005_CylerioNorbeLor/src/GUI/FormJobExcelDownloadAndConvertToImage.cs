@@ -104,7 +104,11 @@ namespace Cylerio.NorbeLor.GUI
 						excel2ImageConvertor = Excel2ImageConvertor.Excel2ImageConvertorInstance;
 					}
 					excel2ImageConvertor.ExcelFileName = filePath;
-					excel2ImageConvertor.LoadExcelFile();
+					if (!excel2ImageConvertor.LoadExcelFile())
+					{
+						isLoaded = false;
+						labelStatus.Text = "File could not be loaded.";
+					}
 
 					bool listFound = false;
 					if (excel2ImageConvertor.Sheets != null)

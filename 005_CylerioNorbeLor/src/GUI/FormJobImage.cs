@@ -424,6 +424,8 @@ namespace Cylerio.NorbeLor.GUI
 		/// </summary>
 		private void DoCreatePreview()
 		{
+			if (image != null)
+				image.Dispose();
 			image = null;
 			try
 			{
@@ -518,6 +520,7 @@ namespace Cylerio.NorbeLor.GUI
 				doCreatePreviewInThread.Start();
 
 				// while there's no preview image created
+				Enabled = false;
 				while (!threadFinished)
 				{
 					// delay
@@ -525,6 +528,7 @@ namespace Cylerio.NorbeLor.GUI
 					// force it to process the queue
 					Application.DoEvents();
 				}
+				Enabled = true;
 				if (image == null)
 					labelStatus.Text = "Could not create preview: " + result;
 				else
@@ -563,6 +567,8 @@ namespace Cylerio.NorbeLor.GUI
 						image.SelectActiveFrame(
 							new System.Drawing.Imaging.FrameDimension(guid), index);
 					}
+					// the preview and the cut show the first frame
+					image.SelectActiveFrame(new System.Drawing.Imaging.FrameDimension(guid), 0);
 				}
 
 				if (scaleImage == true)

@@ -102,6 +102,7 @@ namespace Cylerio.NorbeLor.GUI
 			catch (Exception ex)
 			{
 				Trace.WriteLine("FormJobImageDownloadAndConvert::buttonPreview_Click: Exception " + ex.Message);
+				labelStatus.Text = "Could not create preview: " + ex.Message;
 			}
 			finally
 			{

@@ -61,7 +61,7 @@ namespace Cylerio.NorbeLor.Jobs
                 {
                     try
                     {
-                        Stream imageStreamIn = new FileStream(sSrc, FileMode.Open);
+                        Stream imageStreamIn = new FileStream(sSrc, FileMode.Open, FileAccess.Read);
                         try
                         {
                             Image image = Image.FromStream(imageStreamIn);

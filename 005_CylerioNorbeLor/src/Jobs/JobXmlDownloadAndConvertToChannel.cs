@@ -64,7 +64,7 @@ namespace Cylerio.NorbeLor.Jobs
 			{
 				Trace.WriteLine("GenerateChannelFromXsl({0})", sXmlIn);
 				Trace.WriteLine("  skipping, since template file ({0}) does not exist", m_sTemplate);
-				return;
+				throw new FileNotFoundException("The template file does not exist.", m_sTemplate);
 			}
 
 			string sTempFileName = Path.ChangeExtension(Guid.NewGuid().ToString(), ".chn");

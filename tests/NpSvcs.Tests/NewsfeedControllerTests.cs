@@ -1,0 +1,100 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Cylerio.NorbeLor;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Cylerio.Tests
+{
+	/// <summary>
+	/// The service's controller, started as NpSvcs starts it, with its registry values pointed at a
+	/// folder of the test's own (and put back afterwards).
+	/// </summary>
+	public class NewsfeedControllerTests : JobTestBase, IDisposable
+	{
+		private readonly RegistryKey m_key = Registry.LocalMachine.CreateSubKey(@"Software\Cylerio\NpSvcs");
+		private readonly object m_oldConfigFile, m_oldWorkDir;
+
+		public NewsfeedControllerTests()
+		{
+			m_oldConfigFile = m_key.GetValue("ConfigFile");
+			m_oldWorkDir = m_key.GetValue("WorkDir");
+			m_key.SetValue("ConfigFile", Path.Combine(m_sDir, "ConversionJobs.xml"));
+			m_key.SetValue("WorkDir", Path.Combine(m_sDir, "Work"));
+		}
+
+		public new void Dispose()
+		{
+			Restore("ConfigFile", m_oldConfigFile);
+			Restore("WorkDir", m_oldWorkDir);
+			base.Dispose();
+		}
+
+		private void Restore(string sName, object value)
+		{
+			if (value == null)
+				m_key.DeleteValue(sName, false);
+			else
+				m_key.SetValue(sName, value);
+		}
+
+		private void WriteJobs(string sFile)
+		{
+			File.WriteAllText(sFile, "<?xml version=\"1.0\"?>\n<items>\n" + Job("JobImageDownloadAndConvert", "photo.png", Path.Combine(m_sDir, "out", "photo.jpg")) + "</items>\n");
+		}
+
+		private bool WaitForUpdateCheck()
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (watch.Elapsed < TimeSpan.FromSeconds(10))
+			{
+				if (((string)m_key.GetValue("Notification") ?? "").StartsWith("Next update check at"))
+					return true;
+				Thread.Sleep(100);
+			}
+			return false;
+		}
+
+		[Fact]
+		public void StartWithoutAConfigFile_Stops()
+		{
+			NewsfeedController controller = new NewsfeedController();
+			controller.Start();
+
+			controller.Stop();
+
+			Assert.Equal("Next update check: when started", m_key.GetValue("Notification"));
+		}
+
+		[Fact]
+		public void StartWithoutAConfigFile_WorksOnTheFileOnceItIsWritten()
+		{
+			NewsfeedController controller = new NewsfeedController();
+			controller.Start();
+			Assert.Equal("Nothing to do", m_key.GetValue("Notification"));
+
+			WriteJobs(Path.Combine(m_sDir, "ConversionJobs.xml"));
+
+			Assert.True(WaitForUpdateCheck());
+			controller.Stop();
+		}
+
+		[Fact]
+		public void StartWithoutAConfigFile_WorksOnTheFileTheConfigurationProgramPointsAt()
+		{
+			NewsfeedController controller = new NewsfeedController();
+			controller.Start();
+			string sOther = Path.Combine(m_sDir, "other", "jobs.xml");
+			Directory.CreateDirectory(Path.GetDirectoryName(sOther));
+			WriteJobs(sOther);
+			m_key.SetValue("ConfigFile", sOther);
+
+			controller.HandleConfigFileLocationChanged();
+
+			Assert.True(WaitForUpdateCheck());
+			controller.Stop();
+		}
+	}
+}
