@@ -620,7 +620,15 @@ namespace Cylerio.NpSvcsConfig
                 // CreateDirectory does nothing when the folder already exists.
                 Directory.CreateDirectory(workDirectory);
 				m_jobs = new List<JobBase>();
-				JobGeneric.ReadConfigFile(m_jobs, m_sConfigFile);
+				try
+				{
+					JobGeneric.ReadConfigFile(m_jobs, m_sConfigFile);
+				}
+				catch (Exception ex)
+				{
+					// the jobs read up to the fault are shown
+					MessageBox.Show("The configuration file " + m_sConfigFile + " could not be read: " + ex.Message, "Error");
+				}
 				// Built after the spreadsheet check so the spreadsheet item appears only when
 				// support was found.
 				ConfigureMenuItemFileNew(newToolStripMenuItem);
@@ -661,6 +669,7 @@ namespace Cylerio.NpSvcsConfig
 				// The shared converter instance is disposed only when spreadsheet support was
 				// detected at startup; any error here is traced and ignored.
 				if (IsExcelInstalled) Excel2ImageConvertor.Excel2ImageConvertorInstance.Dispose();
+				if (cacheMapTimer != null) cacheMapTimer.Dispose();
 			}
 			catch (Exception ex)
 			{
@@ -1000,9 +1009,10 @@ namespace Cylerio.NpSvcsConfig
 			{
 				WebRequest wr = WebRequest.Create(sUrl);
 				HttpWebResponse response = (HttpWebResponse)wr.GetResponse();
-				System.Net.Mime.ContentType ct = new System.Net.Mime.ContentType(response.ContentType);
+				string sContentType = response.ContentType;
 				// Only the header is needed, so the response is closed before its body is read.
 				response.Close();
+				System.Net.Mime.ContentType ct = new System.Net.Mime.ContentType(sContentType);
 				string mimeType = ct.MediaType.ToLowerInvariant();
 				string[] typeParts = mimeType.Split('/');
 				switch (typeParts[0])
@@ -1079,7 +1089,7 @@ namespace Cylerio.NpSvcsConfig
 
 		private static string parseBaseURL(string html)
 		{
-			Regex regex = new Regex("http://.*?/", RegexOptions.IgnoreCase);
+			Regex regex = new Regex("https?://.*?/", RegexOptions.IgnoreCase);
 			return regex.Match(html).Groups[0].Value;
 		}
 
@@ -1127,7 +1137,7 @@ namespace Cylerio.NpSvcsConfig
 					string parsedImageSource = parseImageSrc(htmlFragment);
 					string parsedBaseUrl = parseBaseURL(html);
 					string url;
-					if (parsedImageSource.ToUpper().IndexOf("HTTP://") == 0)
+					if (parsedImageSource.ToUpper().IndexOf("HTTP://") == 0 || parsedImageSource.ToUpper().IndexOf("HTTPS://") == 0)
 					{
 						url = parsedImageSource;
 					}
@@ -1532,6 +1542,7 @@ namespace Cylerio.NpSvcsConfig
 						catch (Exception ex)
 						{
 							Trace.WriteLine("FormNewsfeedService::openToolStripMenuItem_Click: Exception: " + ex);
+							MessageBox.Show("The configuration file " + m_sConfigFile + " could not be read: " + ex.Message, "Error");
 						}
 					}
 				}
@@ -1649,12 +1660,13 @@ namespace Cylerio.NpSvcsConfig
 							m_sc.WaitForStatus(ServiceControllerStatus.Stopped);
 						}
 
-						// If WorkDir changed then delete the new and the old work directory
+						// If WorkDir changed then delete the old work directory and the cache map of the new one;
+						// the files of a chosen folder stay
 						if (workDirectory != oldWorkDir)
 						{
 							try
 							{
-								if (Directory.Exists(workDirectory)) Directory.Delete(workDirectory, true);
+								if (Directory.Exists(workDirectory)) File.Delete(m_cacheMapFile);
 								if (Directory.Exists(oldWorkDir)) Directory.Delete(oldWorkDir, true);
 							}
 							catch (Exception ex)
