@@ -177,6 +177,9 @@ namespace Cylerio.TorbeRa
                             break;
                     }
                 }
+                // a fault of the reader that an element's own catch took still leaves the job unread
+                if( reader.ReadState == ReadState.Error )
+                    throw new XmlException( "The job " + sEndElement + " is cut short." );
             }
             catch( Exception e )
             {

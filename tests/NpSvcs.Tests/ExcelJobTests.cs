@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Cylerio.Tests
 {
+	[Collection("Excel2ImageConvertorInstance")]
 	public class ExcelJobTests : JobTestBase
 	{
 		/// <summary>An .xlsx package with the worksheet Data (used range A1:C5) and the chart sheet Chart1.</summary>

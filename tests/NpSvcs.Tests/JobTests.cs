@@ -92,9 +92,13 @@ namespace Cylerio.Tests
 		public void AConfigurationCutShort_IsReportedToTheReader()
 		{
 			string sConfig = Path.Combine(m_sDir, "ConversionJobs.xml");
-			File.WriteAllText(sConfig, "<?xml version=\"1.0\"?>\n<items>\n" + Job("JobImageDownloadAndConvert", "a.png", "a.jpg") + Job("JobImageDownloadAndConvert", "b.png", "b.jpg").Substring(0, 60));
+			string sJob = Job("JobImageDownloadAndConvert", "b.png", "b.jpg");
+			foreach (int iCut in new[] { 60, sJob.IndexOf("<Id>") + 10 })
+			{
+				File.WriteAllText(sConfig, "<?xml version=\"1.0\"?>\n<items>\n" + Job("JobImageDownloadAndConvert", "a.png", "a.jpg") + sJob.Substring(0, iCut));
 
-			Assert.Throws<System.Xml.XmlException>(() => JobGeneric.ReadConfigFile(new List<JobBase>(), sConfig));
+				Assert.Throws<System.Xml.XmlException>(() => JobGeneric.ReadConfigFile(new List<JobBase>(), sConfig));
+			}
 		}
 
 		[Fact]

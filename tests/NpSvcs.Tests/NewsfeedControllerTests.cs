@@ -10,8 +10,10 @@ namespace Cylerio.Tests
 {
 	/// <summary>
 	/// The service's controller, started as NpSvcs starts it, with its registry values pointed at a
-	/// folder of the test's own (and put back afterwards).
+	/// folder of the test's own (and put back afterwards). Its worker disposes the shared Excel
+	/// converter as it ends, so it does not run beside the Excel tests.
 	/// </summary>
+	[Collection("Excel2ImageConvertorInstance")]
 	public class NewsfeedControllerTests : JobTestBase, IDisposable
 	{
 		private readonly RegistryKey m_key = Registry.LocalMachine.CreateSubKey(@"Software\Cylerio\NpSvcs");
