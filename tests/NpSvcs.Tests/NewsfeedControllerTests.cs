@@ -17,29 +17,26 @@ namespace Cylerio.Tests
 	public class NewsfeedControllerTests : JobTestBase, IDisposable
 	{
 		private readonly RegistryKey m_key = Registry.LocalMachine.CreateSubKey(@"Software\Cylerio\NpSvcs");
-		private readonly object m_oldConfigFile, m_oldWorkDir;
+		private readonly string[] m_aNames = { "ConfigFile", "WorkDir", "CacheMap", "Notification" };
+		private readonly object[] m_aOldValues;
 
 		public NewsfeedControllerTests()
 		{
-			m_oldConfigFile = m_key.GetValue("ConfigFile");
-			m_oldWorkDir = m_key.GetValue("WorkDir");
+			m_aOldValues = Array.ConvertAll(m_aNames, sName => m_key.GetValue(sName));
 			m_key.SetValue("ConfigFile", Path.Combine(m_sDir, "ConversionJobs.xml"));
 			m_key.SetValue("WorkDir", Path.Combine(m_sDir, "Work"));
 		}
 
 		public new void Dispose()
 		{
-			Restore("ConfigFile", m_oldConfigFile);
-			Restore("WorkDir", m_oldWorkDir);
+			for (int i = 0; i < m_aNames.Length; i++)
+			{
+				if (m_aOldValues[i] == null)
+					m_key.DeleteValue(m_aNames[i], false);
+				else
+					m_key.SetValue(m_aNames[i], m_aOldValues[i]);
+			}
 			base.Dispose();
-		}
-
-		private void Restore(string sName, object value)
-		{
-			if (value == null)
-				m_key.DeleteValue(sName, false);
-			else
-				m_key.SetValue(sName, value);
 		}
 
 		private void WriteJobs(string sFile)
