@@ -180,7 +180,7 @@ internal partial class Module1
             {
                 byteSize = uint.MaxValue;
             }
-            void* buffer = jon(byteSize);
+            void* buffer = AllocateArray(byteSize);
             *(int*)parameters = (int)buffer;
             wcscpy_s((char*)buffer, length, pwszUrl);
         }
@@ -193,7 +193,7 @@ internal partial class Module1
 
     internal static unsafe void FreeUrlParameters(NpUtils.CUrlParameters* parameters)
     {
-        joo((void*)(*(int*)parameters));
+        FreeArray((void*)(*(int*)parameters));
     }
 
     internal static unsafe void ReleaseUrlParameters(NpUtils.CUrlParameters* parameters)
@@ -202,7 +202,7 @@ internal partial class Module1
 
     internal static unsafe sbyte* strstr(sbyte* _Str, sbyte* _SubStr)
     {
-        return jsy(_Str, _SubStr);
+        return CrtStrStr(_Str, _SubStr);
     }
 
     internal static unsafe int GetObject(void* h, int c, void* pv)
@@ -248,7 +248,7 @@ internal partial class Module1
         *(int*)target = (int)copy;
         if (source != null && copy == null)
         {
-            eis(-2147024882);
+            ThrowHResult(-2147024882);
         }
         return target;
     }
@@ -283,7 +283,7 @@ internal partial class Module1
         {
             *(short*)target = 10;
             *(int*)((nint)target + 8) = hr;
-            eis(hr);
+            ThrowHResult(hr);
         }
         return target;
     }
@@ -300,7 +300,7 @@ internal partial class Module1
         {
             *(short*)target = 10;
             *(int*)((nint)target + 8) = hr;
-            eis(hr);
+            ThrowHResult(hr);
         }
     }
 
@@ -751,7 +751,7 @@ internal partial class Module1
             dirByteSize = uint.MaxValue;
         }
         char* widePath;
-        char* wideDir = (char*)jon(dirByteSize);
+        char* wideDir = (char*)AllocateArray(dirByteSize);
         uint widePathLength = pathLength + 1u;
         uint pathByteSize;
         if (widePathLength <= 2147483647u)
@@ -762,12 +762,12 @@ internal partial class Module1
         {
             pathByteSize = uint.MaxValue;
         }
-        widePath = (char*)jon(pathByteSize);
+        widePath = (char*)AllocateArray(pathByteSize);
         mbstowcs_s(null, widePath, (nuint)widePathLength, pszPath, uint.MaxValue);
         bool result = eoh(wideDir, n, widePath);
-        joo((void*)widePath);
+        FreeArray((void*)widePath);
         wcstombs_s(null, pszDir, (nuint)n, wideDir, uint.MaxValue);
-        joo((void*)wideDir);
+        FreeArray((void*)wideDir);
         return result;
     }
 
@@ -957,7 +957,7 @@ internal partial class Module1
 
     internal static unsafe sbyte* CopyPathBeforeQuery(sbyte* pszPath, uint n, sbyte* pszFile)
     {
-        sbyte* query = jsz(pszFile, 63);
+        sbyte* query = CrtStrChr(pszFile, 63);
         if (query == null)
         {
             strncpy_s(pszPath, (nuint)n, pszFile, uint.MaxValue);
@@ -969,17 +969,17 @@ internal partial class Module1
 
     internal static unsafe sbyte* strchr(sbyte* _Str, int _Ch)
     {
-        return jsz(_Str, _Ch);
+        return CrtStrChr(_Str, _Ch);
     }
 
     internal static unsafe char* wcsstr(char* _Str, char* _SubStr)
     {
-        return jta(_Str, _SubStr);
+        return CrtWcsStr(_Str, _SubStr);
     }
 
     internal static unsafe char* wcschr(char* _Str, [MarshalAs(UnmanagedType.U2)] char _Ch)
     {
-        return jtb(_Str, _Ch);
+        return CrtWcsChr(_Str, _Ch);
     }
 
     internal static unsafe int SetRegValue(HKEY__* hKey, sbyte* lpValueName, uint Reserved, uint dwType, byte* lpData, uint cbData)
@@ -1108,7 +1108,7 @@ internal partial class Module1
         str = (uint)(*(int*)((nint)data + 4));
         if (str != 0u)
         {
-            joo((void*)str);
+            FreeArray((void*)str);
         }
     }
 
@@ -1123,7 +1123,7 @@ internal partial class Module1
         str = (uint)(*(int*)((nint)data + 4));
         if (str != 0u)
         {
-            joo((void*)str);
+            FreeArray((void*)str);
         }
     }
 }

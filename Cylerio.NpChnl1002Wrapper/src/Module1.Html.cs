@@ -70,11 +70,11 @@ internal partial class Module1
 
 	/// <summary>
 	/// Node keeps string fields at byte offsets 0, 28 and 64; each setter hands the field at its
-	/// offset and the source text to joq.
+	/// offset and the source text to AssignTextSource.
 	/// </summary>
 	internal static unsafe void SetNodeText(Node* node, Collections.TextSource* text)
 	{
-		Module1.joq((Collections.TextSource*)((byte*)node + 28), text);
+		Module1.AssignTextSource((Collections.TextSource*)((byte*)node + 28), text);
 	}
 
 	/// <summary>
@@ -326,13 +326,13 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Both ezs on iterator and ezp on the pair must hold, or _invalid_parameter_noinfo runs. The
+	/// Both IteratorHasContainer on iterator and IteratorSameContainer on the pair must hold, or _invalid_parameter_noinfo runs. The
 	/// result is the byte distance between the positions at offset 4, divided by 8: 0x1020 and
 	/// 0x1000 give 4, and reversed they give -4.
 	/// </summary>
 	internal static unsafe int IteratorDifference(Collections.IteratorBase* iterator, Collections.IteratorBase* _Right)
 	{
-		bool flag = !Module1.ezs((Collections._Iterator_base_aux*)iterator) || !Module1.ezp((Collections._Iterator_base_aux*)iterator, (Collections._Iterator_base_aux*)_Right);
+		bool flag = !Module1.IteratorHasContainer((Collections._Iterator_base_aux*)iterator) || !Module1.IteratorSameContainer((Collections._Iterator_base_aux*)iterator, (Collections._Iterator_base_aux*)_Right);
 		if (flag)
 		{
 			Module1._invalid_parameter_noinfo();
@@ -360,7 +360,7 @@ internal partial class Module1
 
 	/// <summary>
 	/// Clears the iterator first, then requires a non-null container and _Ptr between its words 12
-	/// and 16 inclusive, so one past the last used slot is accepted. Only then does ezi attach the
+	/// and 16 inclusive, so one past the last used slot is accepted. Only then does SetIteratorContainer attach the
 	/// iterator and _Ptr go to offset 4.
 	/// </summary>
 	internal static unsafe Collections.IteratorBase* SetIteratorPosition(Collections.IteratorBase* iterator, TreeNodes.pre_order_iterator* _Ptr, Collections._Container_base_aux* _Pvector)
@@ -371,7 +371,7 @@ internal partial class Module1
 		{
 			Module1._invalid_parameter_noinfo();
 		}
-		Module1.ezi((Collections._Iterator_base_aux*)iterator, _Pvector);
+		Module1.SetIteratorContainer((Collections._Iterator_base_aux*)iterator, _Pvector);
 		*(int*)((byte*)iterator + 4) = (int)_Ptr;
 		return iterator;
 	}
@@ -385,7 +385,7 @@ internal partial class Module1
 
 	internal static unsafe Collections.IteratorState* ClearIteratorState(Collections.IteratorState* iterator)
 	{
-		Module1.ezh((Collections._Iterator_base_aux*)iterator);
+		Module1.InitIteratorBase((Collections._Iterator_base_aux*)iterator);
 		Collections.IteratorState* result = iterator;
 		return result;
 	}
@@ -396,12 +396,12 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe Collections.IteratorBase* MoveIteratorBy(Collections.IteratorBase* iterator, int _Off)
 	{
-		bool flag = !Module1.ezs((Collections._Iterator_base_aux*)iterator);
+		bool flag = !Module1.IteratorHasContainer((Collections._Iterator_base_aux*)iterator);
 		if (flag)
 		{
 			Module1._invalid_parameter_noinfo();
 		}
-		bool flag2 = (uint)(*(int*)((byte*)iterator + 4) + _Off * 8) > (uint)(*(int*)((byte*)Module1.ezr((Collections._Iterator_base_aux*)iterator) + 16)) || (uint)(*(int*)((byte*)iterator + 4) + _Off * 8) < (uint)(*(int*)((byte*)Module1.ezr((Collections._Iterator_base_aux*)iterator) + 12));
+		bool flag2 = (uint)(*(int*)((byte*)iterator + 4) + _Off * 8) > (uint)(*(int*)((byte*)Module1.GetIteratorContainer((Collections._Iterator_base_aux*)iterator) + 16)) || (uint)(*(int*)((byte*)iterator + 4) + _Off * 8) < (uint)(*(int*)((byte*)Module1.GetIteratorContainer((Collections._Iterator_base_aux*)iterator) + 12));
 		if (flag2)
 		{
 			Module1._invalid_parameter_noinfo();
@@ -511,21 +511,21 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Returns false unless hsa holds for both nodes; names are then compared with _stricmp, so
+	/// Returns false unless IsTag holds for both nodes; names are then compared with _stricmp, so
 	/// "DIV" and "div" match.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool AreTagNamesEqual(Node* node, Node* rhs)
 	{
 		bool result;
-		bool flag = !Module1.hsa(node) || !Module1.hsa(rhs);
+		bool flag = !Module1.IsTag(node) || !Module1.IsTag(rhs);
 		if (flag)
 		{
 			result = false;
 		}
 		else
 		{
-			int num = Module1._stricmp(Module1.jpx(Module1.hrz(node)), Module1.jpx(Module1.hrz(rhs)));
+			int num = Module1._stricmp(Module1.GetCString(Module1.GetTagName(node)), Module1.GetCString(Module1.GetTagName(rhs)));
 			result = (num == 0);
 		}
 		return result;
@@ -566,12 +566,12 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Requires ezs, or _invalid_parameter_noinfo runs. The current node pointer is kept at offset
+	/// Requires IteratorHasContainer, or _invalid_parameter_noinfo runs. The current node pointer is kept at offset
 	/// 4 and is replaced step by step below.
 	/// </summary>
 	internal static unsafe void IncrementTreeIterator(Collections.StringContainer.const_iterator* iterator)
 	{
-		bool flag = !Module1.ezs((Collections._Iterator_base_aux*)iterator);
+		bool flag = !Module1.IteratorHasContainer((Collections._Iterator_base_aux*)iterator);
 		if (flag)
 		{
 			Module1._invalid_parameter_noinfo();
@@ -673,12 +673,12 @@ internal partial class Module1
 
 	internal static unsafe void SetNodeContent(Node* node, Collections.TextSource* text)
 	{
-		Module1.joq((Collections.TextSource*)node, text);
+		Module1.AssignTextSource((Collections.TextSource*)node, text);
 	}
 
 	internal static unsafe void SetTagName(Node* node, Collections.TextSource* tagname)
 	{
-		Module1.joq((Collections.TextSource*)((byte*)node + 64), tagname);
+		Module1.AssignTextSource((Collections.TextSource*)((byte*)node + 64), tagname);
 	}
 
 	/// <summary>
@@ -702,12 +702,12 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The end pointer is the start from jpx(html) plus jot(html) bytes, and jaa receives that
+	/// The end pointer is the start from GetCString(html) plus GetTextSourceLength(html) bytes, and ParseHtmlRange receives that
 	/// range.
 	/// </summary>
 	internal static unsafe void ParseHtmlString(ParserSax* parser, Collections.TextSource* html)
 	{
-		Module1.jaa(parser, Module1.jpx(html), (sbyte*)((byte*)Module1.jpx(html) + (int)Module1.jot(html)));
+		Module1.ParseHtmlRange(parser, Module1.GetCString(html), (sbyte*)((byte*)Module1.GetCString(html) + (int)Module1.GetTextSourceLength(html)));
 	}
 
 	/// <summary>
@@ -900,7 +900,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe char* strchr(char* psz, int c)
 	{
-		return Module1.jtb(psz, (char)c);
+		return Module1.CrtWcsChr(psz, (char)c);
 	}
 
 	/// <summary>
@@ -1012,9 +1012,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Tries the wide call first. On a zero return it converts the text into a jon buffer of nLen +
+	/// Tries the wide call first. On a zero return it converts the text into an AllocateArray buffer of nLen +
 	/// 1 bytes, where uint.MaxValue asks wcstombs_s to truncate, measures with the ANSI call and
-	/// frees the buffer with joo. apDx is never passed on, and the result is the last call's
+	/// frees the buffer with FreeArray. apDx is never passed on, and the result is the last call's
 	/// return, nonzero on success.
 	/// </summary>
 	internal static unsafe int MeasureTextExtent(HDC__* hDC, char* pszStr, int nLen, int nMaxExtent, int* pnFit, int* apDx, tagSIZE* pSize)
@@ -1023,10 +1023,10 @@ internal partial class Module1
 		bool flag = num == 0;
 		if (flag)
 		{
-			sbyte* ptr = (sbyte*)Module1.jon((uint)(nLen + 1));
+			sbyte* ptr = (sbyte*)Module1.AllocateArray((uint)(nLen + 1));
 			Module1.wcstombs_s(null, ptr, (uint)(nLen + 1), pszStr, uint.MaxValue);
 			num = Module1.GetTextExtentExPointA(hDC, ptr, nLen, nMaxExtent, pnFit, null, pSize);
-			Module1.joo((void*)ptr);
+			Module1.FreeArray((void*)ptr);
 		}
 		int result = num;
 		return result;
@@ -1249,14 +1249,14 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The message describing this step is stored before jri registers OnDomainUnload as the
+	/// The message describing this step is stored before RegisterDomainUnloadHandler registers OnDomainUnload as the
 	/// handler.
 	/// </summary>
 	[DebuggerStepThrough]
 	internal static unsafe void RegisterUnloadEvents(LanguageSupport* languageSupport)
 	{
 		Module1.SetHandleTarget((ModuleHandleSlot*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
-		Module1.jri(new EventHandler(Module1.OnDomainUnload));
+		Module1.RegisterDomainUnloadHandler(new EventHandler(Module1.OnDomainUnload));
 	}
 
 	internal static void RunAppExitCallback()

@@ -10,13 +10,13 @@ internal partial class Module1
 {
     internal static unsafe ios_base* SetRightAdjust(ios_base* _Iosbase)
     {
-        jqv(_Iosbase, 512, 3584);
+        SetFormatFlags(_Iosbase, 512, 3584);
         return _Iosbase;
     }
 
     internal static unsafe ios_base* SetScientificFormat(ios_base* _Iosbase)
     {
-        jqv(_Iosbase, 2048, 3584);
+        SetFormatFlags(_Iosbase, 2048, 3584);
         return _Iosbase;
     }
 
@@ -35,27 +35,27 @@ internal partial class Module1
                     {
                         case 0:
                         {
-                            jqx(rwszTextEscaped, '-');
+                            AppendChar(rwszTextEscaped, '-');
                             break;
                         }
 
                         case 6:
                         {
-                            jqx(rwszTextEscaped, '\'');
+                            AppendChar(rwszTextEscaped, '\'');
                             break;
                         }
 
                         case 9:
                         case 10:
                         {
-                            jqx(rwszTextEscaped, '^');
-                            jqx(rwszTextEscaped, '"');
+                            AppendChar(rwszTextEscaped, '^');
+                            AppendChar(rwszTextEscaped, '"');
                             break;
                         }
 
                         default:
                         {
-                            jqx(rwszTextEscaped, ' ');
+                            AppendChar(rwszTextEscaped, ' ');
                             break;
                         }
                     }
@@ -67,8 +67,8 @@ internal partial class Module1
                         case '"':
                         case '^':
                         {
-                            jqx(rwszTextEscaped, '^');
-                            jqx(rwszTextEscaped, w);
+                            AppendChar(rwszTextEscaped, '^');
+                            AppendChar(rwszTextEscaped, w);
                             break;
                         }
 
@@ -79,7 +79,7 @@ internal partial class Module1
 
                         default:
                         {
-                            jqx(rwszTextEscaped, w);
+                            AppendChar(rwszTextEscaped, w);
                             break;
                         }
                     }
@@ -93,7 +93,7 @@ internal partial class Module1
 
     internal static unsafe void AppendEscapedText(KeyValue* target, KeyValue* source)
     {
-        AppendEscapedText(target, jqp(source));
+        AppendEscapedText(target, GetWideCString(source));
     }
 
     internal static unsafe uint GetUnitsOffset(ah.CTextSelectTextUnits* units, [MarshalAs(UnmanagedType.U1)] bool bBegin)
@@ -151,7 +151,7 @@ internal partial class Module1
         {
             if (memory != null)
             {
-                result = hdt(memory, enTextSelectCriterium, (uint)uiNumUnits);
+                result = ConstructTextSelectTextUnits(memory, enTextSelectCriterium, (uint)uiNumUnits);
             }
             else
             {
@@ -180,7 +180,7 @@ internal partial class Module1
         {
             if (memory != null)
             {
-                result = hea(memory, rsSearch, bCaseSensitive, bIncludeSearchString);
+                result = ConstructTextSelectTextMatch(memory, rsSearch, bCaseSensitive, bIncludeSearchString);
             }
             else
             {
@@ -312,7 +312,7 @@ internal partial class Module1
             {
                 if (utcMemory != null)
                 {
-                    result = (CScheduleExtLocalOnSystemWhereMessageWasEntered*)isf(utcMemory, i64StartPeriod, i64StopPeriod, uiSecsDailyStartTime, uiSecsDailyStopTime, dwDaysOfWeek);
+                    result = (CScheduleExtLocalOnSystemWhereMessageWasEntered*)ConstructScheduleExtUtc(utcMemory, i64StartPeriod, i64StopPeriod, uiSecsDailyStartTime, uiSecsDailyStopTime, dwDaysOfWeek);
                 }
                 else
                 {
@@ -337,7 +337,7 @@ internal partial class Module1
             {
                 if (localMemory != null)
                 {
-                    result = heo(localMemory, i64StartPeriod, i64StopPeriod, uiSecsDailyStartTime, uiSecsDailyStopTime, dwDaysOfWeek);
+                    result = ConstructScheduleExtLocal(localMemory, i64StartPeriod, i64StopPeriod, uiSecsDailyStartTime, uiSecsDailyStopTime, dwDaysOfWeek);
                 }
                 else
                 {
@@ -369,7 +369,7 @@ internal partial class Module1
             {
                 if (utcMemory != null)
                 {
-                    utcResult = isf(utcMemory, i64StartPeriod, i64StopPeriod, uiSecsDailyStartTime, uiSecsDailyStopTime, dwDaysOfWeek);
+                    utcResult = ConstructScheduleExtUtc(utcMemory, i64StartPeriod, i64StopPeriod, uiSecsDailyStartTime, uiSecsDailyStopTime, dwDaysOfWeek);
                 }
                 else
                 {
@@ -406,7 +406,7 @@ internal partial class Module1
         {
             if (localMemory != null)
             {
-                localResult = heo(localMemory, i64StartPeriod, i64StopPeriod, uiSecsDailyStartTime, uiSecsDailyStopTime, dwDaysOfWeek);
+                localResult = ConstructScheduleExtLocal(localMemory, i64StartPeriod, i64StopPeriod, uiSecsDailyStartTime, uiSecsDailyStopTime, dwDaysOfWeek);
             }
             else
             {
@@ -445,7 +445,7 @@ internal partial class Module1
         {
             if (memory != null)
             {
-                result = hfm(memory, pszDestDirectory);
+                result = ConstructPublicationEngineScriptServer(memory, pszDestDirectory);
             }
             else
             {
@@ -889,7 +889,7 @@ internal partial class Module1
         {
             if (memory != null)
             {
-                result = hjm(memory, e, i64duration);
+                result = ConstructEffectExpand(memory, e, i64duration);
             }
             else
             {
@@ -1005,13 +1005,13 @@ internal partial class Module1
     internal static unsafe bool TryGetFilePath(CObjContentsFromFile* contents, char* pwszFilePath, uint* pdwSize)
     {
         KeyValue* path = (KeyValue*)((nint)contents - 44);
-        if (*pdwSize >= (uint)jqs(path) + 1U)
+        if (*pdwSize >= (uint)GetStringLength(path) + 1U)
         {
-            wcscpy_s(pwszFilePath, *pdwSize, jqp(path));
+            wcscpy_s(pwszFilePath, *pdwSize, GetWideCString(path));
             return true;
         }
 
-        *pdwSize = (uint)jqs(path) + 1U;
+        *pdwSize = (uint)GetStringLength(path) + 1U;
         return false;
     }
 
@@ -1023,7 +1023,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsFilePathSet(CObjContentsFromFile* contents)
     {
-        char* path = jqp((KeyValue*)((nint)contents - 36));
+        char* path = GetWideCString((KeyValue*)((nint)contents - 36));
         if (path != null)
         {
             char first = *path;

@@ -237,17 +237,17 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Reading is allowed only strictly below the container's last pointer, read at offset 16 of
-    /// what ezr returns. With three elements at p..p+2, an iterator at p+3 makes the call reach
+    /// what GetIteratorContainer returns. With three elements at p..p+2, an iterator at p+3 makes the call reach
     /// _invalid_parameter_noinfo.
     /// </summary>
     internal static unsafe KeyValue** GetIteratorPtr(VectorIterator2* a)
     {
-        if (!ezs((_Iterator_base_aux*)a))
+        if (!IteratorHasContainer((_Iterator_base_aux*)a))
         {
             _invalid_parameter_noinfo();
         }
         KeyValue** ptr = *(KeyValue***)((byte*)a + 4);
-        if (ptr >= *(KeyValue***)((byte*)ezr((_Iterator_base_aux*)a) + 16))
+        if (ptr >= *(KeyValue***)((byte*)GetIteratorContainer((_Iterator_base_aux*)a) + 16))
         {
             _invalid_parameter_noinfo();
         }
@@ -260,12 +260,12 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe VectorIterator2* AdvanceIterator(VectorIterator2* a)
     {
-        if (!ezs((_Iterator_base_aux*)a))
+        if (!IteratorHasContainer((_Iterator_base_aux*)a))
         {
             _invalid_parameter_noinfo();
         }
         KeyValue** ptr = *(KeyValue***)((byte*)a + 4);
-        if (ptr >= *(KeyValue***)((byte*)ezr((_Iterator_base_aux*)a) + 16))
+        if (ptr >= *(KeyValue***)((byte*)GetIteratorContainer((_Iterator_base_aux*)a) + 16))
         {
             _invalid_parameter_noinfo();
         }
@@ -274,13 +274,13 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Both iterators must pass ezs and ezp before their element pointers at offset 4 are compared
+    /// Both iterators must pass IteratorHasContainer and IteratorSameContainer before their element pointers at offset 4 are compared
     /// by address.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IteratorEquals(VectorIterator2* a, VectorIterator2* _Right)
     {
-        if (!ezs((_Iterator_base_aux*)a) || !ezp((_Iterator_base_aux*)a, (_Iterator_base_aux*)_Right))
+        if (!IteratorHasContainer((_Iterator_base_aux*)a) || !IteratorSameContainer((_Iterator_base_aux*)a, (_Iterator_base_aux*)_Right))
         {
             _invalid_parameter_noinfo();
         }
@@ -471,7 +471,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// _Ptr must lie in [first, last] of the container, so an end position equal to last is
     /// accepted. With elements at p..p+2, p+3 passes but p+4 or a null container reaches
-    /// _invalid_parameter_noinfo. The link to the container is made through ezi before the pointer
+    /// _invalid_parameter_noinfo. The link to the container is made through SetIteratorContainer before the pointer
     /// is stored at offset 4.
     /// </summary>
     internal static unsafe VectorIterator2* InitIterator(VectorIterator2* a, KeyValue** _Ptr, _Container_base_aux* _Pvector)
@@ -483,7 +483,7 @@ internal unsafe partial class Module1
         {
             _invalid_parameter_noinfo();
         }
-        ezi((_Iterator_base_aux*)a, _Pvector);
+        SetIteratorContainer((_Iterator_base_aux*)a, _Pvector);
         *(KeyValue***)((byte*)a + 4) = _Ptr;
         return a;
     }
@@ -494,12 +494,12 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe VectorIterator2* RetreatIterator(VectorIterator2* a)
     {
-        if (!ezs((_Iterator_base_aux*)a))
+        if (!IteratorHasContainer((_Iterator_base_aux*)a))
         {
             _invalid_parameter_noinfo();
         }
         KeyValue** ptr = *(KeyValue***)((byte*)a + 4);
-        if (ptr <= *(KeyValue***)((byte*)ezr((_Iterator_base_aux*)a) + 12))
+        if (ptr <= *(KeyValue***)((byte*)GetIteratorContainer((_Iterator_base_aux*)a) + 12))
         {
             _invalid_parameter_noinfo();
         }
@@ -513,7 +513,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe int IteratorDifference(VectorIterator2* a, VectorIterator2* _Right)
     {
-        if (!ezs((_Iterator_base_aux*)a) || !ezp((_Iterator_base_aux*)a, (_Iterator_base_aux*)_Right))
+        if (!IteratorHasContainer((_Iterator_base_aux*)a) || !IteratorSameContainer((_Iterator_base_aux*)a, (_Iterator_base_aux*)_Right))
         {
             _invalid_parameter_noinfo();
         }
@@ -527,11 +527,11 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// The base part is set up only through ezh; InitIteratorAdapter adds nothing of its own.
+    /// The base part is set up only through InitIteratorBase; InitIteratorAdapter adds nothing of its own.
     /// </summary>
     internal static unsafe IteratorBase2* InitIteratorBase(IteratorBase2* a)
     {
-        ezh((_Iterator_base_aux*)a);
+        InitIteratorBase((_Iterator_base_aux*)a);
         return a;
     }
 
@@ -558,12 +558,12 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe VectorIterator2* OffsetIterator(VectorIterator2* a, int _Off)
     {
-        if (!ezs((_Iterator_base_aux*)a))
+        if (!IteratorHasContainer((_Iterator_base_aux*)a))
         {
             _invalid_parameter_noinfo();
         }
         KeyValue** target = *(KeyValue***)((byte*)a + 4) + _Off;
-        byte* container = (byte*)ezr((_Iterator_base_aux*)a);
+        byte* container = (byte*)GetIteratorContainer((_Iterator_base_aux*)a);
         if (target > *(KeyValue***)(container + 16) || target < *(KeyValue***)(container + 12))
         {
             _invalid_parameter_noinfo();
@@ -723,7 +723,7 @@ internal unsafe partial class Module1
 namespace Collections
 {
     /// <summary>
-    /// Fixed at 28 bytes; copying and teardown are done by jpr and jqe, which ValueWrapper reuses
+    /// Fixed at 28 bytes; copying and teardown are done by CopyConstructTextSource and DestructTextSource, which ValueWrapper reuses
     /// for its inner part.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 28)]
@@ -731,12 +731,12 @@ namespace Collections
     {
         public static unsafe void CopyElement(TextSource* a, TextSource* b)
         {
-            Module1.jpr(a, b);
+            Module1.CopyConstructTextSource(a, b);
         }
 
         public static unsafe void DestroyElement(TextSource* a)
         {
-            Module1.jqe(a);
+            Module1.DestructTextSource(a);
         }
     }
 
@@ -751,13 +751,13 @@ namespace Collections
     }
 
     /// <summary>
-    /// Copying goes through jqf with destination first and source second.
+    /// Copying goes through CopyConstructPair with destination first and source second.
     /// </summary>
     internal struct PairHolder
     {
         public static unsafe void CopyPair(PairHolder* a, PairHolder* b)
         {
-            Module1.jqf(a, b);
+            Module1.CopyConstructPair(a, b);
         }
     }
 
@@ -812,12 +812,12 @@ namespace Collections
     {
         /// <summary>
         /// The leading byte is copied directly, and the TextSource at offset 4 is copied through
-        /// jpr.
+        /// CopyConstructTextSource.
         /// </summary>
         public static unsafe void CopyValueWrapper(ValueWrapper* a, ValueWrapper* b)
         {
             *(byte*)a = *(byte*)b;
-            Module1.jpr((TextSource*)((byte*)a + 4), (TextSource*)((byte*)b + 4));
+            Module1.CopyConstructTextSource((TextSource*)((byte*)a + 4), (TextSource*)((byte*)b + 4));
         }
 
         /// <summary>
@@ -825,7 +825,7 @@ namespace Collections
         /// </summary>
         public static unsafe void DestroyValueWrapper(ValueWrapper* a)
         {
-            Module1.jqe((TextSource*)((byte*)a + 4));
+            Module1.DestructTextSource((TextSource*)((byte*)a + 4));
         }
     }
 
@@ -949,19 +949,19 @@ namespace Collections
 namespace htmlcxx.HTML
 {
     /// <summary>
-    /// Fixed at 128 bytes; htb copies and hrx tears down.
+    /// Fixed at 128 bytes; CopyConstructHtmlNode copies and DestructHtmlNode tears down.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 128)]
     internal struct Node
     {
         public static unsafe void CopyHtmlNode(Node* a, Node* b)
         {
-            Module1.htb(a, b);
+            Module1.CopyConstructHtmlNode(a, b);
         }
 
         public static unsafe void DestroyHtmlNode(Node* a)
         {
-            Module1.hrx(a);
+            Module1.DestructHtmlNode(a);
         }
     }
 }
@@ -973,30 +973,30 @@ namespace ATL
     {
         /// <summary>
         /// ATL CString keeps its character pointer just past its CStringData header. The code steps
-        /// back 16 bytes from b's pointer to that header, passes the header to gco, and stores in a
-        /// the character area of the header gco returns.
+        /// back 16 bytes from b's pointer to that header, passes the header to CloneStringData, and stores in a
+        /// the character area of the header CloneStringData returns.
         /// </summary>
         public static unsafe void AssignStringPointer(AtlString* a, AtlString* b)
         {
-            CStringData* data = Module1.gco((CStringData*)(*(byte**)b - 16));
+            CStringData* data = Module1.CloneStringData((CStringData*)(*(byte**)b - 16));
             *(byte**)a = (byte*)data + 16;
         }
     }
 }
 
 /// <summary>
-/// Fixed at 156 bytes; ini copies and ivr tears down.
+/// Fixed at 156 bytes; CopyConstructTextBlock copies and DestructTextBlock tears down.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 156)]
 internal struct TextBlock
 {
     public static unsafe void CopyTextBlock(TextBlock* a, TextBlock* b)
     {
-        Module1.ini(a, b);
+        Module1.CopyConstructTextBlock(a, b);
     }
 
     public static unsafe void DestroyTextBlock(TextBlock* a)
     {
-        Module1.ivr(a);
+        Module1.DestructTextBlock(a);
     }
 }

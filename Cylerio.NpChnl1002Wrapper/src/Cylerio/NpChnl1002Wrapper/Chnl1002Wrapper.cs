@@ -17,9 +17,7 @@ namespace Cylerio.NpChnl1002Wrapper
 
 		public static Slide GetFirstSlideOfLegacyChannel(string sFile)
 		{
-			Slide Slide1 = default(Slide);
-			Slide1 = null;
-			return Slide1;
+			return null;
 		}
 
 		public static string DetermineCacheMap(IReplicatorHandlingPreviouslyReplicatedItems replicatorForMedia, bool bMediaInSubdir, string sAltCacheDir, string sOutChannel)
