@@ -287,8 +287,7 @@ namespace Cylerio.TorbeRa
                 case pollTimeTag:
                     try
                     {
-                        string ts = xmlReader.ReadElementString();
-                        m_tsPollTime = TimeSpan.Parse(ts);
+                        m_tsPollTime = TimeSpan.Parse(xmlReader.ReadElementString());
                     }
                     catch (Exception ex)
                     {

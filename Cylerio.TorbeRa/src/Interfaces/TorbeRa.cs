@@ -381,7 +381,7 @@ namespace Cylerio.TorbeRa
 
 		public void Draw(Graphics g)
 		{
-			Pen pen = new Pen(m_color, (float)m_PenWidth);
+			Pen pen = new Pen(m_color, m_PenWidth);
 			g.DrawRectangle(pen, m_x, m_y, m_w, m_h);
 			pen.Dispose();
             

@@ -31,7 +31,7 @@ namespace Cylerio.TorbeRa
 		static void ParseElement( XmlReader reader, int iLevel, string[]aNode, CXmlItem[] aXmlItems, ref List<string[]> listOfItems )
 		{
 			string sName = reader.Name;
-			string[] aMinititem = null;
+			string[] aItem = null;
 			if( reader.IsEmptyElement )
 				return;
 			while( reader.Read() )
@@ -49,8 +49,8 @@ namespace Cylerio.TorbeRa
 								{
 									if( reader.Name == xmlItem.m_sBareKeyword )
 									{
-										if ( aMinititem == null )
-										    aMinititem = new string[aXmlItems.Length];
+										if ( aItem == null )
+										    aItem = new string[aXmlItems.Length];
 										if ( xmlItem.m_sAttribute != null )
 										{
                                             if (reader.HasAttributes)
@@ -59,7 +59,7 @@ namespace Cylerio.TorbeRa
                                                 {
                                                     if (reader.Name == xmlItem.m_sAttribute)
                                                     {
-                                                        aMinititem[i] = reader.Value;
+                                                        aItem[i] = reader.Value;
                                                         break;
                                                     }
                                                 }
@@ -83,15 +83,15 @@ namespace Cylerio.TorbeRa
                                                             GroupCollection groups = m.Groups;
                                                             if (groups.Count >= 2)
                                                             {
-                                                                aMinititem[i] = groups[1].Value;
+                                                                aItem[i] = groups[1].Value;
                                                             }
                                                         }
                                                         else
                                                         {
                                                             if (sValue.StartsWith("<"))
-                                                                aMinititem[i] = CUtils.StripHtmlFromString(sValue, true);
+                                                                aItem[i] = CUtils.StripHtmlFromString(sValue, true);
                                                             else
-                                                                aMinititem[i] = sValue;
+                                                                aItem[i] = sValue;
                                                         }
                                                     }
                                                 }
@@ -116,9 +116,9 @@ namespace Cylerio.TorbeRa
 					case XmlNodeType.EndElement :
 						if( reader.Name == sName )
 						{
-                            if ( aMinititem != null )
+                            if ( aItem != null )
                             {
-                                listOfItems.Add( aMinititem );
+                                listOfItems.Add( aItem );
                             }
                             return;
 						}
@@ -160,46 +160,46 @@ namespace Cylerio.TorbeRa
 				else
 				    sKeyPath = sKw;
 				sKeyPath = sKeyPath.Trim(new [] { '\\' } );
-                string[] aMaxiparts = sKeyPath.Split(new[] { '\\' });
-				string sKw2 = null;
-				if ( aMaxiparts.Length > 0 )
+                string[] aPathParts = sKeyPath.Split(new[] { '\\' });
+				string sBareKeyword = null;
+				if ( aPathParts.Length > 0 )
 				{
-				    sKw2 = aMaxiparts[aMaxiparts.Length-1];
-				    aParts = new string[aMaxiparts.Length-1];
-				    for ( int iPart = 0; iPart < aMaxiparts.Length-1; ++iPart )
-				        aParts[iPart] = aMaxiparts[iPart];
+				    sBareKeyword = aPathParts[aPathParts.Length-1];
+				    aParts = new string[aPathParts.Length-1];
+				    for ( int iPart = 0; iPart < aPathParts.Length-1; ++iPart )
+				        aParts[iPart] = aPathParts[iPart];
 				}
 				else
 				{
-				    sKw2 = sKeyPath;
-				    aParts = aMaxiparts;
+				    sBareKeyword = sKeyPath;
+				    aParts = aPathParts;
 				}
-	            aXmlItems[i].m_sBareKeyword = sKw2;
+	            aXmlItems[i].m_sBareKeyword = sBareKeyword;
                 aXmlItems[i].m_sAttribute = null;
 	            aXmlItems[i].m_sRegex = null;
                 if (groups.Count >= 3)
                 {
-                    string wot = groups[2].Value;
-                    Boolean boltz = false;
-                    if (!boltz)
+                    string sQualifier = groups[2].Value;
+                    Boolean bMatched = false;
+                    if (!bMatched)
                     {
-                        Match n = attrRegex.Match(wot);
-                        GroupCollection nG = n.Groups;
-                        if (nG.Count == 2)
+                        Match qualifierMatch = attrRegex.Match(sQualifier);
+                        GroupCollection qualifierGroups = qualifierMatch.Groups;
+                        if (qualifierGroups.Count == 2)
                         {
-                            aXmlItems[i].m_sAttribute = nG[1].Value;
-                            boltz = true;
+                            aXmlItems[i].m_sAttribute = qualifierGroups[1].Value;
+                            bMatched = true;
                         }
                     }
 
-                    if (!boltz)
+                    if (!bMatched)
                     {
-                        Match n = regexRegex.Match(wot);
-                        GroupCollection nG = n.Groups;
-                        if (nG.Count == 2)
+                        Match qualifierMatch = regexRegex.Match(sQualifier);
+                        GroupCollection qualifierGroups = qualifierMatch.Groups;
+                        if (qualifierGroups.Count == 2)
                         {
-                            aXmlItems[i].m_sRegex = nG[1].Value;
-                            boltz = true;
+                            aXmlItems[i].m_sRegex = qualifierGroups[1].Value;
+                            bMatched = true;
                         }
                     }
                 }

@@ -156,7 +156,7 @@ namespace Cylerio.TorbeRa
 				foreach ( KeyValuePair<Guid, ICachedItem> kvp in m_htRemoteObjectsPreviousSession )
 				{
 					if ( kvp.Value != null && kvp.Value.OriginalName == originalName )
-						return ( Guid? )kvp.Key;
+						return kvp.Key;
 				}
 			}
 			return null;
