@@ -1257,9 +1257,7 @@ namespace Cylerio.NpSvcsConfig
 		/// </summary>
 		private ListViewItem CreateListViewItem(JobBase job)
 		{
-			ListViewItem itemListView = new ListViewItem(job.Name) { Name = job.Id.ToString() };
-
-			var item = itemListView;
+			ListViewItem item = new ListViewItem(job.Name) { Name = job.Id.ToString() };
 			if (!job.Enabled)
 				item.ForeColor = Color.Gray;
 
@@ -1565,15 +1563,14 @@ namespace Cylerio.NpSvcsConfig
 				SaveFileDialog dialog = new SaveFileDialog {RestoreDirectory = true, DefaultExt = "xml", Filter = "Configuration File for Newsfeed Server (*.xml)|*.xml"};
 				if (dialog.ShowDialog(this) == DialogResult.OK)
 				{
-					string fileNameConfig = dialog.FileName;
-					m_sConfigFile = fileNameConfig;
+					m_sConfigFile = dialog.FileName;
 					JobGeneric.WriteConfigFile(m_jobs, m_sConfigFile, m_sFileControlChannel);
 				}
 				dialog.Dispose();
 			}
 			catch (Exception ex)
 			{
-				Trace.WriteLine("FormNewsfeedService::openToolStripMenuItem_Click:Exception " + ex.Message);
+				Trace.WriteLine("FormNewsfeedService::saveAsToolStripMenuItem_Click:Exception " + ex.Message);
 			}
 		}
 
@@ -1701,8 +1698,7 @@ namespace Cylerio.NpSvcsConfig
 			listView1.Items.Clear();
 			foreach (JobBase job in m_jobs)
 			{
-				ListViewItem itemListView = CreateListViewItem(job);
-				listView1.Items.Add(itemListView);
+				listView1.Items.Add(CreateListViewItem(job));
 			}
 		}
 
@@ -1761,10 +1757,9 @@ namespace Cylerio.NpSvcsConfig
 			try
 			{
 				ListView.SelectedListViewItemCollection selectedListViewItemCollection = listView1.SelectedItems;
-				// Acts only with exactly one row selected, so the index below is always 0.
+				// Acts only with exactly one row selected.
 				if (selectedListViewItemCollection.Count != 1) return;
-				int index = selectedListViewItemCollection.Count - 1;
-				ListViewItem currentListViewItem = selectedListViewItemCollection[index];
+				ListViewItem currentListViewItem = selectedListViewItemCollection[0];
 				if (currentListViewItem == null) return;
 				if (currentListViewItem.Tag is JobBase job)
 				{
@@ -1865,7 +1860,7 @@ namespace Cylerio.NpSvcsConfig
 				{
 					// Both the service and this form read this file,
 					// so on failure sleep some time and try again
-					Trace.WriteLine("FormNewsfeedService::HandleUpdateTimerTickEvent: Exception " + ex);
+					Trace.WriteLine("FormNewsfeedService::ReadState: Exception " + ex);
 					Thread.Sleep(500);
 				}
 			}
@@ -1903,8 +1898,7 @@ namespace Cylerio.NpSvcsConfig
 		{
 			foreach (JobBase job in jobList)
 			{
-				string outputPath = job.UniqueOutputPath;
-				if (path == outputPath) return true;
+				if (path == job.UniqueOutputPath) return true;
 			}
 			return false;
 		}
@@ -1936,8 +1930,7 @@ namespace Cylerio.NpSvcsConfig
                     }
 					break;
 				case JobType.RSSFeed:
-					FormJobXmlDownloadAndXslTransform dialogRss = new FormJobXmlDownloadAndXslTransform {DefaultTemplate = m_sDefaultTemplate};
-					formJob = dialogRss;
+					formJob = new FormJobXmlDownloadAndXslTransform {DefaultTemplate = m_sDefaultTemplate};
 					break;
 				case JobType.WebImage:
 					formJob = new FormJobImageDownloadAndConvert();
@@ -2036,8 +2029,7 @@ namespace Cylerio.NpSvcsConfig
 		/// </summary>
 		private static void StartCylerioDesktopPlayer(string sChannel)
 		{
-			bool b = Show(sChannel);
-			if (!b) MessageBox.Show("The Cylerio Desktop Player should be installed to view this file", "Newsfeed Configuration", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			if (!Show(sChannel)) MessageBox.Show("The Cylerio Desktop Player should be installed to view this file", "Newsfeed Configuration", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 		}
 
 		/// <summary>
@@ -2055,7 +2047,7 @@ namespace Cylerio.NpSvcsConfig
 			}
 			catch (Exception ex)
 			{
-				Trace.WriteLine("JobBase::Show: Exception " + ex);
+				Trace.WriteLine("FormNewsfeedService::Show: Exception " + ex);
 			}
 			p.Close();
 			return started;
