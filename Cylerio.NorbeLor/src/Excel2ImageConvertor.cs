@@ -267,14 +267,14 @@ namespace Cylerio.NorbeLor
 				CloseWorkbook(false);
 				if (File.Exists(excelFileName) == true)
 				{
-				    Excel.Workbooks wbs = ExcelApplication.Workbooks;
+				    Excel.Workbooks workbooks = ExcelApplication.Workbooks;
 				    currentWorkbook =
-					wbs.Open(excelFileName, 0, true,
+					workbooks.Open(excelFileName, 0, true,
 					5, "", "",
 					true, Microsoft.Office.Interop.Excel.XlPlatform.xlWindows, "\t",
 					false, false, 0, true,
 					1, 0);
-				    ReleaseComObject(wbs);
+				    ReleaseComObject(workbooks);
 	            }
 			}
 			catch(Exception exc)
@@ -340,13 +340,13 @@ namespace Cylerio.NorbeLor
 		public bool SetRange(string minimum, string maximum)
 		{
 			currentRange = null;
-			bool b = currentChart != null;
+			bool bRangeSet = currentChart != null;
 			try
 			{
 				if (currentWorksheet != null)
 				{
 					currentRange = currentWorksheet.get_Range(minimum, maximum);
-					b = true;
+					bRangeSet = true;
 				}
 			}
 			catch(Exception exc)
@@ -354,7 +354,7 @@ namespace Cylerio.NorbeLor
 				Trace.WriteLine("Excel2ImageConvertor::SetRange: "+exc);
 			}
 
-			return b;
+			return bRangeSet;
 		}
 
 		public bool CreateImage()
@@ -439,7 +439,7 @@ namespace Cylerio.NorbeLor
 							metafile.Dispose();
                             if (!bBits)
 							{
-								Trace.WriteLine("Excel2ImageConvertor::CreateImage: GetEnhMetaFileBits Failed!" );
+								Trace.WriteLine("Excel2ImageConvertor::CreateImageFromWorkSheet: GetEnhMetaFileBits Failed!" );
 								return false;
 							}
 							string directoryName = Path.GetDirectoryName(imageFileName);

@@ -13,7 +13,7 @@ namespace Cylerio.NorbeLor.Jobs
     {
         public override int ImageIndex
         {
-            get { return (int)JobType.WebImage; }
+            get { return (int)IndexOfImage.idxImageImage; }
         }
         public JobImageDownloadAndConvert()
             : base(JobType.WebImage)

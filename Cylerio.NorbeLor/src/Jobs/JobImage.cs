@@ -74,7 +74,7 @@ namespace Cylerio.NorbeLor.Jobs
         {
             get
             {
-                return 5;
+                return (int)IndexOfImage.idxImageExcel;
             }
         }
 

@@ -29,12 +29,8 @@ namespace Cylerio.NorbeLor.GUI
             base.SetJob(job);
             JobXmlDownloadAndXslTransform jobXml = currentJob as JobXmlDownloadAndXslTransform;
             if (jobXml != null) {
-                string sTemp;
                 // use template if defined, or last successful, otherwise use default
-                sTemp = jobXml.Template ?? m_sLastTemplate ?? m_sDefaultTemplate;
-
-                // set templatefilename
-                this.tbTemplateChannel.Text = sTemp;
+                this.tbTemplateChannel.Text = jobXml.Template ?? m_sLastTemplate ?? m_sDefaultTemplate;
             }
         }
 
@@ -49,9 +45,9 @@ namespace Cylerio.NorbeLor.GUI
                     m_sLastTemplate = tbTemplateChannel.Text;
                 }
 
-                JobXmlDownloadAndConvertToChannel jobHtml = currentJob as JobXmlDownloadAndConvertToChannel;
-                if (jobHtml != null) {
-                    jobHtml.Template = m_sLastTemplate;
+                JobXmlDownloadAndConvertToChannel jobXml = currentJob as JobXmlDownloadAndConvertToChannel;
+                if (jobXml != null) {
+                    jobXml.Template = m_sLastTemplate;
                 }
             }
             catch (Exception e) {

@@ -55,16 +55,7 @@ namespace Cylerio.NorbeLor
 
                 foreach (JobBase job in col)
                 {
-                    bool bWriteChannel = false;
-                    Jobs.JobXmlDownloadAndConvertToChannel job1 = job as Jobs.JobXmlDownloadAndConvertToChannel;
-                    if (job1 != null)
-                        bWriteChannel = true;
-                    else
-                    {
-                        Jobs.JobChannelReplication job2 = job as Jobs.JobChannelReplication;
-                        if (job2 != null)
-                            bWriteChannel = true;
-                    }
+                    bool bWriteChannel = job is Jobs.JobXmlDownloadAndConvertToChannel || job is Jobs.JobChannelReplication;
 
                     if (bWriteChannel)
                     {

@@ -329,9 +329,9 @@ namespace Cylerio.NorbeLor.GUI
                 proxySettings = new ProxySettings();
                 if (checkBoxProxy.Checked)
                 {
-                    int ePort;
-                    int.TryParse(textBoxPort.Text, out ePort);
-                    proxySettings.ProxyPort = ePort;
+                    int iPort;
+                    int.TryParse(textBoxPort.Text, out iPort);
+                    proxySettings.ProxyPort = iPort;
                     proxySettings.ProxyAddress = textBoxAddress.Text;
                     if (checkBoxProxyEnableAuthentication.Checked)
                     {

@@ -38,7 +38,7 @@ namespace Cylerio.NorbeLor.Jobs
         }
         #region public properties
         public override int ImageIndex {
-            get { return 4; }
+            get { return (int)IndexOfImage.idxImageChannel; }
         }
         public override string SuggestedExtension {
             get { return ".chn"; }
@@ -145,12 +145,12 @@ namespace Cylerio.NorbeLor.Jobs
 
             // put cachemap in special cachedir
             if (sAltCacheDir != null) {
-                string s_Temp = Path.GetDirectoryName(sOutChannel);
-                s_Temp = Path.GetFileName(s_Temp);
-                string s_Hier = Path.GetFileName(sOutChannel);
-                string s_map = "CacheMap_" + s_Temp + "_" + s_Hier;
-                s_map = Path.ChangeExtension(s_map, "xml");
-                return (Path.Combine(sAltCacheDir, s_map));
+                string sChannelSubDir = Path.GetDirectoryName(sOutChannel);
+                sChannelSubDir = Path.GetFileName(sChannelSubDir);
+                string sChnName = Path.GetFileName(sOutChannel);
+                string sCacheMapFileName = "CacheMap_" + sChannelSubDir + "_" + sChnName;
+                sCacheMapFileName = Path.ChangeExtension(sCacheMapFileName, "xml");
+                return (Path.Combine(sAltCacheDir, sCacheMapFileName));
             }
 
             return (Path.Combine(replicatorForMedia.sCacheDir, "CacheMap.xml"));

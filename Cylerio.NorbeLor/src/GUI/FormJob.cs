@@ -190,10 +190,10 @@ namespace Cylerio.NorbeLor.GUI
                 // and the flag is raised last so later address edits keep them in step.
                 if (string.IsNullOrEmpty(job.OutputFileName))
                 {
-					bool tmp;
-					string tmpFileName;
-			        tbPublishedFile.Text = SuggestNameOutputChannel(job.Url, out tmp, out tmpFileName);
-                    textBoxName.Text = tmpFileName;
+					bool bValidUri;
+					string fileName;
+			        tbPublishedFile.Text = SuggestNameOutputChannel(job.Url, out bValidUri, out fileName);
+                    textBoxName.Text = fileName;
                     m_bPublishedFileIsAutoSuggested = true;
                 }
                 else
@@ -232,8 +232,7 @@ namespace Cylerio.NorbeLor.GUI
 
             if (includeSubDirectory)
             {
-                string folder = fileName;
-                return Path.Combine(Path.Combine(dir, folder), sFilePathFileName);
+                return Path.Combine(Path.Combine(dir, fileName), sFilePathFileName);
             }
 
             return Path.Combine(dir, sFilePathFileName);
@@ -251,7 +250,6 @@ namespace Cylerio.NorbeLor.GUI
                 // no test was run, so there is no test download to delete
                 if (filePath == null)
                     return;
-                string directory = Path.GetDirectoryName(filePath);
                 string mask = Path.GetFileNameWithoutExtension(filePath);
                 string[] files = Directory.GetFiles(defaultWorkDir, mask + ".*");
                 if ((files != null) && (files.Length > 0))
@@ -404,13 +402,13 @@ namespace Cylerio.NorbeLor.GUI
             {
                 if (m_bPublishedFileIsAutoSuggested)
                 {
-					bool tmp;
-					string tmpFileName;
-					string suggestedName = SuggestNameOutputChannel(tbUrl.Text, out tmp, out tmpFileName);
-                    if (tmp)
+					bool bValidUri;
+					string fileName;
+					string suggestedName = SuggestNameOutputChannel(tbUrl.Text, out bValidUri, out fileName);
+                    if (bValidUri)
                     {
                         tbPublishedFile.Text = suggestedName;
-                        textBoxName.Text = tmpFileName;
+                        textBoxName.Text = fileName;
                     }
                 }
             }

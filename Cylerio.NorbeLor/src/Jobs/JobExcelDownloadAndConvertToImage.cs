@@ -144,8 +144,8 @@ namespace Cylerio.NorbeLor.Jobs
 				try
 				{
 					Directory.CreateDirectory(System.IO.Path.GetDirectoryName(outputFileName));
-					String tempPath = System.IO.Path.GetDirectoryName(outputFileName);
-					String imageFileName = System.IO.Path.Combine(tempPath, Guid.NewGuid() + ".bmp");
+					String outputDirectory = System.IO.Path.GetDirectoryName(outputFileName);
+					String imageFileName = System.IO.Path.Combine(outputDirectory, Guid.NewGuid() + ".bmp");
 
 					excel2ImageConvertor = Excel2ImageConvertor.Excel2ImageConvertorInstance;
 					excel2ImageConvertor.ExcelFileName = sInputFileName;

@@ -52,7 +52,7 @@ namespace Cylerio.NorbeLor.Jobs
             set { scaleImage = value; }
         }
         public override int ImageIndex {
-            get { return 2; }
+            get { return (int)IndexOfImage.idxImageIe; }
         }
         #endregion
 
@@ -62,8 +62,8 @@ namespace Cylerio.NorbeLor.Jobs
         /// <param name="sLocalFile">name of the cache item where to save the download</param>
         /// <returns>an ICachedItem, typically a CCachedItemHttp</returns>
         public override ICachedItem CreateCachedItem(string sLocalFile) {
-            Assembly _assem = Assembly.GetExecutingAssembly();
-            string sFile = _assem.Location;
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            string sFile = assembly.Location;
             string sPath = Path.GetDirectoryName(sFile);
             string sExe = Path.Combine(sPath, @"NpHtml2Image.exe");
             string sArgs = "\"{{0}}\"" +
@@ -73,10 +73,7 @@ namespace Cylerio.NorbeLor.Jobs
                            " {3}" +    // wait time
                            " {4}";      // scale image
 
-            string sInputArgs = null;
-
-
-            sInputArgs = string.Format(sArgs, EscapeArgument(m_sUrl), this.m_iBrowserWidth, this.m_iBrowserHeight, waitTime, scaleImage ? "yes" : "no");
+            string sInputArgs = string.Format(sArgs, EscapeArgument(m_sUrl), this.m_iBrowserWidth, this.m_iBrowserHeight, waitTime, scaleImage ? "yes" : "no");
 
             if (base.AuthenticationSettings.Enabled) {
                 sInputArgs += string.Format(" -a \"{0}\" \"{1}\"", EscapeArgument(AuthenticationSettings.UserName), EscapeArgument(AuthenticationSettings.Password));
