@@ -196,7 +196,7 @@ internal partial class Module1
 
 	/// <summary>
 	/// Zeroes all three words first, so a zero capacity leaves an empty vector and returns false. A
-	/// capacity above GetMaxSize goes to ixk instead of allocating. Otherwise words 12 and 16 point
+	/// capacity above GetMaxSize goes to ThrowLengthError instead of allocating. Otherwise words 12 and 16 point
 	/// at the new block and word 20 at its end; capacity 4 at 0x2000 sets 0x2000, 0x2000 and
 	/// 0x2020.
 	/// </summary>
@@ -217,7 +217,7 @@ internal partial class Module1
 			bool flag2 = Module1.GetMaxSize(vector) < _Capacity;
 			if (flag2)
 			{
-				Module1.ixk();
+				Module1.ThrowLengthError();
 			}
 			else
 			{
@@ -248,12 +248,12 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Hands the fill to ixy with the allocator at offset 8 and returns the slot just past it: 3
+	/// Hands the fill to UninitializedFill with the allocator at offset 8 and returns the slot just past it: 3
 	/// elements from 0x3000 return 0x3018.
 	/// </summary>
 	internal static unsafe TreeNodes.pre_order_iterator* CopyRange(Collections.PointerVector* vector, TreeNodes.pre_order_iterator* _Ptr, uint _Count, TreeNodes.pre_order_iterator* _Val)
 	{
-		Module1.ixy(_Ptr, _Count, _Val, (Collections.RegionHolder*)((byte*)vector + 8));
+		Module1.UninitializedFill(_Ptr, _Count, _Val, (Collections.RegionHolder*)((byte*)vector + 8));
 		TreeNodes.pre_order_iterator* result = (TreeNodes.pre_order_iterator*)((byte*)_Ptr + (int)(_Count * 8u));
 		return result;
 	}
@@ -311,11 +311,11 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Allocation goes to iye with _Count and a null second argument; the allocator is never read.
+	/// Allocation goes to AllocateElements with _Count and a null second argument; the allocator is never read.
 	/// </summary>
 	internal static unsafe TreeNodes.pre_order_iterator* AllocateBlock(Collections.RegionHolder* allocator, uint _Count)
 	{
-		TreeNodes.pre_order_iterator* result = Module1.iye(_Count, (TreeNodes.pre_order_iterator*)null);
+		TreeNodes.pre_order_iterator* result = Module1.AllocateElements(_Count, (TreeNodes.pre_order_iterator*)null);
 		return result;
 	}
 
@@ -470,11 +470,11 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Delegates to iyr; the allocator is never read.
+	/// Delegates to ConstructValue; the allocator is never read.
 	/// </summary>
 	internal static unsafe void ConstructElement(Collections.RegionHolder* allocator, TreeNodes.pre_order_iterator* _Ptr, TreeNodes.pre_order_iterator* _Val)
 	{
-		Module1.iyr(_Ptr, _Val);
+		Module1.ConstructValue(_Ptr, _Val);
 	}
 
 	internal static unsafe void DestroyElement(Collections.RegionHolder* allocator, TreeNodes.pre_order_iterator* _Ptr)

@@ -334,7 +334,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// The three pointers are nulled first, so any earlier storage is not freed here and a zero
     /// request leaves the vector empty and returns false. When the request exceeds VectorMaxSize,
-    /// jmz is called and true is still returned. Otherwise first and last point to the new block
+    /// ThrowLengthError is called and true is still returned. Otherwise first and last point to the new block
     /// and end is first plus _Capacity.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
@@ -349,7 +349,7 @@ internal unsafe partial class Module1
         }
         if (VectorMaxSize(a) < _Capacity)
         {
-            jmz();
+            ThrowLengthError();
         }
         else
         {
@@ -380,12 +380,12 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// jno writes _Count copies of *_Val starting at _Ptr, and the pointer just past them is
+    /// UninitializedFill writes _Count copies of *_Val starting at _Ptr, and the pointer just past them is
     /// returned. For example, _Ptr p and _Count 3 give p+3.
     /// </summary>
     internal static unsafe KeyValue** UninitFillVector(VectorCore* a, KeyValue** _Ptr, uint _Count, KeyValue** _Val)
     {
-        jno(_Ptr, _Count, _Val, (NativeOperand*)((byte*)a + 8));
+        UninitializedFill(_Ptr, _Count, _Val, (NativeOperand*)((byte*)a + 8));
         return _Ptr + _Count;
     }
 
@@ -460,12 +460,12 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// jnu is given the count and a null second argument, and its result becomes the vector's new
+    /// AllocateElements is given the count and a null second argument, and its result becomes the vector's new
     /// first pointer.
     /// </summary>
     internal static unsafe KeyValue** AllocateVectorStorage(NativeOperand* a, uint _Count)
     {
-        return jnu(_Count, null);
+        return AllocateElements(_Count, null);
     }
 
     /// <summary>
@@ -592,12 +592,12 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Equality is decided entirely by joe on the two vectors; VectorNotEquals is its negation.
+    /// Equality is decided entirely by VectorBaseEquals on the two vectors; VectorNotEquals is its negation.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool VectorEquals(VectorRef* _Left, VectorRef* _Right)
     {
-        return joe((VectorBase*)_Left, (VectorBase*)_Right);
+        return VectorBaseEquals((VectorBase*)_Left, (VectorBase*)_Right);
     }
 
     /// <summary>
@@ -610,11 +610,11 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Only the range and value reach jof; the allocator and both tags are dropped.
+    /// Only the range and value reach FillN; the allocator and both tags are dropped.
     /// </summary>
     internal static unsafe void FillCheckedRange(KeyValue** _First, uint _Count, KeyValue** _Val, NativeOperand* allocator, _Scalar_ptr_iterator_tag scalarTag, _Range_checked_iterator_tag checkedTag)
     {
-        jof(_First, _Count, _Val);
+        FillN(_First, _Count, _Val);
     }
 
     /// <summary>
